@@ -1,0 +1,41 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+using Android.Webkit;
+using Android.Widget;
+
+using GarmetecAndroidLibrary;
+using Android.Telephony;
+
+namespace garmetec
+{
+    [Activity(Label = "Activity39Facebook")]
+    public abstract class Activity39Facebook : Activity35Settings
+    {
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+
+        }
+
+        /// <summary>
+        /// Empty body: nothing is posted and aMessageCallback is never called.
+        /// </summary>
+        public void FacebookPost(string aTitle, string aText, string aLink, string aImageLink, MyConst.StringDelegate aMessageCallback)
+        {
+        }
+
+
+        /// <summary>
+        /// Empty override; base.OnActivityResult is not called.
+        /// </summary>
+        protected override void OnActivityResult(int requestCode, Result resultCode,
+        Intent data)
+        {
+        }
+
+    }
+}

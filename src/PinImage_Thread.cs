@@ -1,0 +1,70 @@
+using System;
+using Android.Graphics;
+
+namespace garmetec
+{
+    class PinImage_Thread : MyThread
+    {
+        private Activity61PinDetails mFather;
+        private String mURL;
+        private int mImgWidth;
+        public PinImage_Thread(Activity61PinDetails aFather, String url, int imgWidth)
+        {
+            this.mFather = aFather;
+            this.mURL = url;
+            this.mImgWidth = imgWidth;
+        }
+        public override void Run()
+        {
+            if (!Terminated)
+            {
+                // The result is wrapped even when the download failed and DownloadBitmap returned
+                // null.
+                Compatibility.Bitmap result = new Compatibility.Bitmap(DownloadBitmap(this.mURL));
+                Compatibility.RunOnMainThread(this.mFather, () =>
+                {
+                    this.mFather.AddImage(result);
+                });
+            }
+            Stop(false);
+        }
+        private Android.Graphics.Bitmap DownloadBitmap(string url)
+        {
+            Android.Graphics.Bitmap newBitmap = null;
+            try
+            {
+                // url is treated as a path on the app server.
+                Java.Net.URL aURL = new Java.Net.URL("http://www.app-server.example"+url);
+                Android.Graphics.BitmapFactory.Options o = new Android.Graphics.BitmapFactory.Options();
+                // The first pass reads only the size. The stream is opened a second time for the
+                // actual decode.
+                o.InJustDecodeBounds = true;
+                Android.Graphics.BitmapFactory.DecodeStream(aURL.OpenStream(), null, o);
+                int alt = o.OutHeight;
+                int breit = o.OutWidth;
+
+                double newWidth = (double)mImgWidth;
+                // Keeps the aspect ratio, for example 800x600 scaled to width 400 gives height
+                // 300.
+                double newHeight = (newWidth / (double)breit) * (double)alt;
+
+                // Decodes at a reduced size first, then scales exactly to the target width and
+                // height.
+                o.InSampleSize = Compatibility.CalculateInSampleSize(o, Convert.ToInt32(newWidth), Convert.ToInt32(newHeight));
+
+                o.InJustDecodeBounds = false;
+
+                newBitmap = BitmapFactory.DecodeStream(aURL.OpenStream(), null, o);
+                if (newBitmap != null)
+                {
+                    newBitmap = Android.Graphics.Bitmap.CreateScaledBitmap(newBitmap, Convert.ToInt32(newWidth), Convert.ToInt32(newHeight), true);
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("Error Loading PinImage: " + e);
+            }
+            return newBitmap;
+        }
+    }
+}
