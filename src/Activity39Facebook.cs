@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 
-using GarmetecAndroidLibrary;
 using Android.Telephony;
 
 namespace garmetec
@@ -21,11 +20,11 @@ namespace garmetec
 
         }
 
-        /// <summary>
-        /// Empty body: nothing is posted and aMessageCallback is never called.
-        /// </summary>
         public void FacebookPost(string aTitle, string aText, string aLink, string aImageLink, MyConst.StringDelegate aMessageCallback)
         {
+            MyFacebook lFacebook = new MyFacebook(this, AppID);
+            lFacebook.MessageCallback = aMessageCallback;
+            lFacebook.PostShare(aTitle, aText, aLink, aImageLink);
         }
 
 

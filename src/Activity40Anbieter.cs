@@ -15,7 +15,6 @@ using Android.Text.Method;
 using Java.Net;
 
 
-using GarmetecAndroidLibrary;
 
 using System.IO;
 using Android.Text.Util;

@@ -123,7 +123,7 @@ namespace garmetec
 
         public void AddAngebote(Angebote_PreviewList NeueAngebote, bool clear)
         {
-            if (CurrentState == ActivityState.Liste || CurrentState == ActivityState.None)
+            if (CurrentState == ActivityState.Liste || CurrentState == ActivityState.Loading || CurrentState == ActivityState.None)
             // nur wenn die Liste Aktiv ist
             {
                 if (clear)

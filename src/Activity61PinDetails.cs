@@ -244,7 +244,7 @@ namespace garmetec
 
         public void AddComments(List<PinComments> NeueKommentare, bool clear)
         {
-            if (CurrentState == ActivityState.PinDetails || CurrentState == ActivityState.None)
+            if (CurrentState == ActivityState.PinDetails || CurrentState == ActivityState.Loading || CurrentState == ActivityState.None)
             // nur wenn die Liste Aktiv ist
             {
                 if (clear)

@@ -34,7 +34,7 @@ namespace garmetec
         private Pins_Adapter mPinListAdapterLeft;
         private Pins_Adapter mPinListAdapterRight;
         private View mMainPinsMaske;
-        private MyTextView mKeinePins;
+        private Compatibility.MyTextView mKeinePins;
         private ListView mPinListViewLeft;
         private ListView mPinListViewRight;
 
@@ -44,7 +44,7 @@ namespace garmetec
 
         private bool leftTurn;
 
-        private Bitmap mErrorImage;
+        private Compatibility.Bitmap mErrorImage;
 
         int[] leftHeights;
         int[] rightHeights;
@@ -54,7 +54,7 @@ namespace garmetec
         {
             base.OnCreate(bundle);
 
-            mKeinePins = FindViewById<MyTextView>(Resource.Id.tv_keine_pins);
+            mKeinePins = FindViewById<Compatibility.MyTextView>(Resource.Id.tv_keine_pins);
             mMainPinsMaske = FindViewById<View>(Resource.Id.mainpinsmaske);
 
             mPinsListLeft = new List<PinModel>();
@@ -71,7 +71,7 @@ namespace garmetec
             mPinListAdapterRight = new Pins_Adapter(this, mPinsListRight,WindowManager.DefaultDisplay.Width);
             mPinListViewRight.Adapter = mPinListAdapterRight;
 
-            mErrorImage = new Bitmap(BitmapFactory.DecodeResource(this.Resources, Resource.Drawable.icon));
+            mErrorImage = new Compatibility.Bitmap(BitmapFactory.DecodeResource(this.Resources, Resource.Drawable.icon));
             
         }
 
@@ -200,7 +200,7 @@ namespace garmetec
                         mPinListviewLoading = true;
                         
                         if (mPinPreviewThread != null)
-                            mPinPreviewThread.AddJob(Pins_PreviewThread.Jobs.Forward);
+                            mPinPreviewThread.AddJob(Angebote_PreviewThread.JOB_NEXT);
 
                     }
                 }
@@ -230,9 +230,9 @@ namespace garmetec
             StopPinThread();
             mPinPreviewThread = new Pins_PreviewThread(this, lat, lng, Convert.ToInt32(WindowManager.DefaultDisplay.Width * 0.45),mErrorImage);
             mAllePinsLoaded = false;
-            Hide(mKeinePins);
+            Compatibility.Hide(mKeinePins);
             mPinPreviewThread.Start();
-            mPinPreviewThread.AddJob(Pins_PreviewThread.Jobs.SetStart);
+            mPinPreviewThread.AddJob(Angebote_PreviewThread.JOB_FIRST);
         }
 
         public void StopPinThread()
@@ -328,27 +328,27 @@ namespace garmetec
             switch (aState)
             {
                 case ActivityState.PinListe:
-                    Show(mMainPinsMaske);
+                    Compatibility.Show(mMainPinsMaske);
 
                     if (mPinListAdapterLeft.Count <= 0 && mPinListAdapterRight.Count <= 0)
                     {
-                        Show(mKeinePins);
-                        Hide(mPinListViewLeft);
-                        Hide(mPinListViewRight);
+                        Compatibility.Show(mKeinePins);
+                        Compatibility.Hide(mPinListViewLeft);
+                        Compatibility.Hide(mPinListViewRight);
                     }
                     else
                     {
-                        Hide(mKeinePins);
-                        Show(mPinListViewLeft);
-                        Show(mPinListViewRight);
+                        Compatibility.Hide(mKeinePins);
+                        Compatibility.Show(mPinListViewLeft);
+                        Compatibility.Show(mPinListViewRight);
                     }
                     break;
                 case ActivityState.Loading:
                 case ActivityState.PinDetails:
-                    Hide(mMainPinsMaske);
+                    Compatibility.Hide(mMainPinsMaske);
                     break;
                 default:
-                    Hide(mMainPinsMaske);
+                    Compatibility.Hide(mMainPinsMaske);
                     break;
             }
         }

@@ -40,7 +40,7 @@ public class Activity70Kategorien : Activity65Location
                 mKategorienListe.AddHeaderView(header);
 
                 ImageView kategorieImage = FindViewById<ImageView>(Resource.Id.IV_Partnerlogo);
-                MyTextView kategorieImageText = FindViewById<MyTextView>(Resource.Id.TV_PartnerInfo);
+                Compatibility.MyTextView kategorieImageText = FindViewById<Compatibility.MyTextView>(Resource.Id.TV_PartnerInfo);
                 Compatibility.Hide(kategorieImageText);
             }
             mKategorienListe.Adapter = mAdapter;
@@ -145,11 +145,11 @@ public class Activity70Kategorien : Activity65Location
             base.SetState(aState);
             if (aState == ActivityState.Maske && CurrentTabAction == TabAction.KATEGORIEN)
             {
-                Show(mKategorienListe);
+                Compatibility.Show(mKategorienListe);
             }
             else
             {
-                Hide(mKategorienListe);
+                Compatibility.Hide(mKategorienListe);
             }
         }
 	}

@@ -17,7 +17,7 @@ namespace garmetec
         private LinearLayout mSuche;
         private EditText mSuchBegriff;
         private SeekBar mUmkreisSlider;
-        private MyTextView mUmkreisText;
+        private Compatibility.MyTextView mUmkreisText;
         private ArrayAdapter<Kategorie> mAdapter;
         private Spinner mKategorieSpinner;
         private UmkreisOnTouchListener mListener;
@@ -36,7 +36,7 @@ namespace garmetec
 
 
             mUmkreisSlider = FindViewById<SeekBar>(Resource.Id.Seekbar_umkreis);
-            mUmkreisText = FindViewById<MyTextView>(Resource.Id.Seekbar_bereich);
+            mUmkreisText = FindViewById<Compatibility.MyTextView>(Resource.Id.Seekbar_bereich);
             mListener = new UmkreisOnTouchListener(mUmkreisSlider, mUmkreisText, RADIUSES);
             mUmkreisSlider.SetOnTouchListener(mListener);
             mUmkreisSlider.Progress = SettingsUmkreisIndex;
@@ -94,13 +94,13 @@ namespace garmetec
                 }
 
 
-                Show(mSuche);
+                Compatibility.Show(mSuche);
                 mListener.Update();
             }
 
             else
             {
-                Hide(mSuche);
+                Compatibility.Hide(mSuche);
 
             }
         }

@@ -4,7 +4,7 @@ using System.Linq;
 
 using Android.App;
 using Android.Util;
-using Android.Os;
+using Android.OS;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
@@ -36,6 +36,21 @@ namespace garmetec
 		protected override void OnCreate (Bundle bundle)
 		{
 			base.OnCreate (bundle);
+			mAddLocationView = FindViewById<Compatibility.LinearLayout> (Resource.Id.mAddLocationView);
+			mSearchLocationText = FindViewById<Compatibility.EditText> (Resource.Id.mSearchLocationText);
+			mLocationText = FindViewById<Compatibility.EditText> (Resource.Id.mLocationText);
+			mSearchLocationButton = FindViewById<Compatibility.ImageButton> (Resource.Id.mSearchLocationButton);
+			mSearchLocationButton.Click += AddressButton_OnClick;
+			mFinishButton = FindViewById<Compatibility.ImageButton> (Resource.Id.mFinishButton);
+			mFinishButton.Click += delegate {
+				PinData.locationName = mLocationText.Text;
+				if (_currentLocation != null) {
+					PinData.lat = _currentLocation.Latitude;
+					PinData.lng = _currentLocation.Longitude;
+				}
+				SetState (ActivityState.AddPin);
+			};
+			InitializeLocationManager ();
 		}
 
 		/// <summary>
@@ -138,7 +153,7 @@ namespace garmetec
 
 		public override void SetState (ActivityState aState) {
 			base.SetState (aState);
-
+			Compatibility.SetVisible (mAddLocationView, aState == ActivityState.AddLocation);
 		}
 	}	
 }

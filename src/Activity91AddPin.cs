@@ -2,7 +2,7 @@ using System;
 
 using Android.App;
 using Android.Util;
-using Android.Os;
+using Android.OS;
 using Android.Content;
 using Android.Views;
 using Android.Widget;

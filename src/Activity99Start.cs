@@ -6,7 +6,7 @@ using Android.Util;
 
 namespace garmetec
 {
-    [Activity(Label = "Activity99Start", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation, ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait,Theme="@style/ActivityMain")]
+    [Activity(Label = "Activity99Start", MainLauncher = true, ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation, ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait,Theme="@style/ActivityMain")]
     public class Activity99Start : Activity92Add
     {
         protected override void OnStart()

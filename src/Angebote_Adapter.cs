@@ -9,6 +9,8 @@ namespace garmetec
 {
 	using System;
 	
+	internal delegate void LocationDelegate(Android.Locations.Location aLocation);
+
 	internal class MyLocationListener : Java.Lang.Object, Android.Locations.ILocationListener
 	{
 		private LocationDelegate mCallBack;

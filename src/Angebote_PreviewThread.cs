@@ -17,6 +17,8 @@ namespace garmetec
 		private String mQueryParams;
 		private int mPosition;
 		private volatile Queue<int> Jobs = new Queue<int>();
+		public const int JOB_FIRST = 2 * Angebote_Preview.ANGEBOTE_PRO_SEITE;
+		public const int JOB_NEXT = Angebote_Preview.ANGEBOTE_PRO_SEITE;
 
 		public void AddJob(int anzahl)
 		{

@@ -50,7 +50,7 @@ namespace garmetec
 
                 // Decodes at a reduced size first, then scales exactly to the target width and
                 // height.
-                o.InSampleSize = Compatibility.CalculateInSampleSize(o, Convert.ToInt32(newWidth), Convert.ToInt32(newHeight));
+                o.InSampleSize = Activity91AddPin.CalculateInSampleSize(o, Convert.ToInt32(newWidth), Convert.ToInt32(newHeight));
 
                 o.InJustDecodeBounds = false;
 

@@ -243,6 +243,12 @@ namespace garmetec
 			// aapt resource value: 0x7f020044
 			public const int toggle_selector_fav = 2130837572;
 			
+			// aapt resource value: 0x7f020045
+			public const int angeboteback = 2130837573;
+			
+			// aapt resource value: 0x7f020046
+			public const int angeboteback_ungerade = 2130837574;
+			
 			static Drawable()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -634,6 +640,240 @@ namespace garmetec
 			// aapt resource value: 0x7f060057
 			public const int textView1 = 2131099735;
 			
+			// aapt resource value: 0x7f06007e
+			public const int AnbieterBeschreibung = 2131099774;
+			
+			// aapt resource value: 0x7f06007f
+			public const int AnbieterInfo = 2131099775;
+			
+			// aapt resource value: 0x7f060080
+			public const int AnbieterOeffnungszeiten = 2131099776;
+			
+			// aapt resource value: 0x7f060081
+			public const int AngebotDetail = 2131099777;
+			
+			// aapt resource value: 0x7f060082
+			public const int Angebote_PreviewAlterPreis = 2131099778;
+			
+			// aapt resource value: 0x7f060083
+			public const int Angebote_PreviewEntfernung = 2131099779;
+			
+			// aapt resource value: 0x7f060084
+			public const int Angebote_PreviewImage = 2131099780;
+			
+			// aapt resource value: 0x7f060085
+			public const int Angebote_PreviewNewImage = 2131099781;
+			
+			// aapt resource value: 0x7f060086
+			public const int Angebote_PreviewPreis = 2131099782;
+			
+			// aapt resource value: 0x7f060087
+			public const int Angebote_PreviewPrivatImage = 2131099783;
+			
+			// aapt resource value: 0x7f060088
+			public const int Angebote_PreviewRabatt = 2131099784;
+			
+			// aapt resource value: 0x7f060089
+			public const int Angebote_PreviewSubTitle = 2131099785;
+			
+			// aapt resource value: 0x7f06008a
+			public const int Angebote_PreviewTitle = 2131099786;
+			
+			// aapt resource value: 0x7f06008b
+			public const int Anruf = 2131099787;
+			
+			// aapt resource value: 0x7f06008c
+			public const int BtnAngebot1 = 2131099788;
+			
+			// aapt resource value: 0x7f06008d
+			public const int BtnAngebot2 = 2131099789;
+			
+			// aapt resource value: 0x7f06008e
+			public const int BtnAngebot3 = 2131099790;
+			
+			// aapt resource value: 0x7f06008f
+			public const int BtnAngebot4 = 2131099791;
+			
+			// aapt resource value: 0x7f060090
+			public const int BtnErstesAngebotBild = 2131099792;
+			
+			// aapt resource value: 0x7f060091
+			public const int BtnFacebook = 2131099793;
+			
+			// aapt resource value: 0x7f060092
+			public const int BtnFeedback = 2131099794;
+			
+			// aapt resource value: 0x7f060093
+			public const int BtnShowMapLayout = 2131099795;
+			
+			// aapt resource value: 0x7f060094
+			public const int CanvasLayout = 2131099796;
+			
+			// aapt resource value: 0x7f060095
+			public const int CommentDateText = 2131099797;
+			
+			// aapt resource value: 0x7f060096
+			public const int DetailBilder = 2131099798;
+			
+			// aapt resource value: 0x7f060097
+			public const int ET_SuchText = 2131099799;
+			
+			// aapt resource value: 0x7f060098
+			public const int Favorit = 2131099800;
+			
+			// aapt resource value: 0x7f060099
+			public const int FeedbackPerMail = 2131099801;
+			
+			// aapt resource value: 0x7f06009a
+			public const int GarmetecAnbieterOeffnungszeiten = 2131099802;
+			
+			// aapt resource value: 0x7f06009b
+			public const int Garmetec_Scroll = 2131099803;
+			
+			// aapt resource value: 0x7f06009c
+			public const int IV_Partnerlogo = 2131099804;
+			
+			// aapt resource value: 0x7f06009d
+			public const int ImageButton1123 = 2131099805;
+			
+			// aapt resource value: 0x7f06009e
+			public const int ImageZoom = 2131099806;
+			
+			// aapt resource value: 0x7f06009f
+			public const int KeineAngebote = 2131099807;
+			
+			// aapt resource value: 0x7f0600a0
+			public const int Mail = 2131099808;
+			
+			// aapt resource value: 0x7f0600a1
+			public const int PinCommentLayout = 2131099809;
+			
+			// aapt resource value: 0x7f0600a2
+			public const int PinTextView = 2131099810;
+			
+			// aapt resource value: 0x7f0600a3
+			public const int SP_SucheKat = 2131099811;
+			
+			// aapt resource value: 0x7f0600a4
+			public const int Seekbar_bereich = 2131099812;
+			
+			// aapt resource value: 0x7f0600a5
+			public const int Seekbar_umkreis = 2131099813;
+			
+			// aapt resource value: 0x7f0600a6
+			public const int Settings = 2131099814;
+			
+			// aapt resource value: 0x7f0600a7
+			public const int Settings_FavoritNotify = 2131099815;
+			
+			// aapt resource value: 0x7f0600a8
+			public const int Settings_Umkreis_Slider = 2131099816;
+			
+			// aapt resource value: 0x7f0600a9
+			public const int Settings_Umkreis_Text = 2131099817;
+			
+			// aapt resource value: 0x7f0600aa
+			public const int Spinner_Benzinarten = 2131099818;
+			
+			// aapt resource value: 0x7f0600ab
+			public const int TV_PartnerInfo = 2131099819;
+			
+			// aapt resource value: 0x7f0600ac
+			public const int btnShowMap = 2131099820;
+			
+			// aapt resource value: 0x7f0600ad
+			public const int geschlossebne_tankstellen = 2131099821;
+			
+			// aapt resource value: 0x7f0600ae
+			public const int lin_maskesearch = 2131099822;
+			
+			// aapt resource value: 0x7f0600af
+			public const int listView1 = 2131099823;
+			
+			// aapt resource value: 0x7f0600b0
+			public const int listViewComments = 2131099824;
+			
+			// aapt resource value: 0x7f0600b1
+			public const int listview_kategorien = 2131099825;
+			
+			// aapt resource value: 0x7f0600b2
+			public const int mAddButton = 2131099826;
+			
+			// aapt resource value: 0x7f0600b3
+			public const int mAddPinButton = 2131099827;
+			
+			// aapt resource value: 0x7f0600b4
+			public const int mAddPinDescription = 2131099828;
+			
+			// aapt resource value: 0x7f0600b5
+			public const int mAddPinImage = 2131099829;
+			
+			// aapt resource value: 0x7f0600b6
+			public const int mAddPinLocation = 2131099830;
+			
+			// aapt resource value: 0x7f0600b7
+			public const int mAddPinTitle = 2131099831;
+			
+			// aapt resource value: 0x7f0600b8
+			public const int mAddPinView = 2131099832;
+			
+			// aapt resource value: 0x7f0600b9
+			public const int mAddView = 2131099833;
+			
+			// aapt resource value: 0x7f0600ba
+			public const int mainangebotmaske = 2131099834;
+			
+			// aapt resource value: 0x7f0600bb
+			public const int mainpinsmaske = 2131099835;
+			
+			// aapt resource value: 0x7f0600bc
+			public const int pinPreviewDescription = 2131099836;
+			
+			// aapt resource value: 0x7f0600bd
+			public const int pinPreviewDislikeButton = 2131099837;
+			
+			// aapt resource value: 0x7f0600be
+			public const int pinPreviewDislikeText = 2131099838;
+			
+			// aapt resource value: 0x7f0600bf
+			public const int pinPreviewImageButton = 2131099839;
+			
+			// aapt resource value: 0x7f0600c0
+			public const int pinPreviewLikeButton = 2131099840;
+			
+			// aapt resource value: 0x7f0600c1
+			public const int pinPreviewLikeText = 2131099841;
+			
+			// aapt resource value: 0x7f0600c2
+			public const int pinPreviewTitle = 2131099842;
+			
+			// aapt resource value: 0x7f0600c3
+			public const int pinlist_left = 2131099843;
+			
+			// aapt resource value: 0x7f0600c4
+			public const int pinlist_right = 2131099844;
+			
+			// aapt resource value: 0x7f0600c5
+			public const int space = 2131099845;
+			
+			// aapt resource value: 0x7f0600c6
+			public const int tv_keine_pins = 2131099846;
+			
+			// aapt resource value: 0x7f0600c7
+			public const int mAddLocationView = 2131099847;
+			
+			// aapt resource value: 0x7f0600c8
+			public const int mSearchLocationText = 2131099848;
+			
+			// aapt resource value: 0x7f0600c9
+			public const int mLocationText = 2131099849;
+			
+			// aapt resource value: 0x7f0600ca
+			public const int mSearchLocationButton = 2131099850;
+			
+			// aapt resource value: 0x7f0600cb
+			public const int mFinishButton = 2131099851;
+			
 			static Id()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -724,6 +964,24 @@ namespace garmetec
 			
 			// aapt resource value: 0x7f030019
 			public const int tabs = 2130903065;
+			
+			// aapt resource value: 0x7f03001a
+			public const int CommentCell = 2130903066;
+			
+			// aapt resource value: 0x7f03001b
+			public const int KategorieCell = 2130903067;
+			
+			// aapt resource value: 0x7f03001c
+			public const int PinListHeader = 2130903068;
+			
+			// aapt resource value: 0x7f03001d
+			public const int PinView = 2130903069;
+			
+			// aapt resource value: 0x7f03001e
+			public const int fragment_header = 2130903070;
+			
+			// aapt resource value: 0x7f03001f
+			public const int preview_liste_item_layout = 2130903071;
 			
 			static Layout()
 			{

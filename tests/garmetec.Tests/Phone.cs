@@ -1,0 +1,100 @@
+using System.Net;
+using Android.Views;
+using Android.Widget;
+using GarmetecServer;
+using StandIn;
+using static garmetec.Activity00Google;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace garmetec.Tests;
+
+/// <summary>
+/// The app on a stand-in device with a fresh data folder, talking through the proxy setting to
+/// one backend stand-in that all tests share.
+/// </summary>
+public sealed class Phone : IDisposable
+{
+	static readonly Lazy<BackendServer> SharedServer = new(() =>
+	{
+		var server = BackendServer.Start();
+		var proxy = new WebProxy("http://127.0.0.1:" + server.Port);
+		HttpClient.DefaultProxy = proxy;
+		WebRequest.DefaultWebProxy = proxy;
+		return server;
+	});
+
+	public const double Lat = 52.374444, Lng = 9.738611;
+	public readonly string DataDir;
+	public Device Device;
+
+	public Phone(string dataDir = null)
+	{
+		DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "garmetec-" + Guid.NewGuid().ToString("N"));
+	}
+
+	public BackendServer Server => SharedServer.Value;
+	public Activity99Start App => (Activity99Start)Device.Activity;
+
+	/// <summary>
+	/// Launches the app; with answerQuestion the first start's fuel question is answered "Nein".
+	/// </summary>
+	public static Phone Start(bool answerQuestion = true, string dataDir = null, bool withFix = true)
+	{
+		var phone = new Phone(dataDir);
+		phone.Launch(withFix);
+		if (answerQuestion && phone.Device.TopDialog != null && phone.Device.TopDialog.Title == "Benzinart einstellen")
+			phone.Device.Dialog("Nein");
+		return phone;
+	}
+
+	public void Launch(bool withFix = true)
+	{
+		_ = Server;
+		Device = withFix ? new Device(DataDir, Lat, Lng) : new Device(DataDir);
+		Device.Launch(typeof(Activity99Start).Assembly);
+	}
+
+	public bool Until(Func<bool> condition, int timeoutMs = 15000) => Device.RunUntil(condition, timeoutMs);
+
+	public void WaitFor(Func<bool> condition, string what, int timeoutMs = 15000)
+	{
+		Assert.True(Until(condition, timeoutMs), "timed out waiting for " + what + "\n" + Device.Screen());
+	}
+
+	public T View<T>(string id) where T : View => (T)Device.Find(id);
+
+	public string Text(string id) => View<TextView>(id).Text;
+
+	/// <summary>Visible itself and inside visible parents.</summary>
+	public bool Shown(string id)
+	{
+		for (View v = Device.Find(id); v != null; v = v.Parent as View)
+			if (v.Visibility != ViewStates.Visible)
+				return false;
+		return true;
+	}
+
+	public ArrayAdapter<T> Adapter<T>(string list) => (ArrayAdapter<T>)View<AdapterView>(list).Adapter;
+
+	public List<Angebote_Preview> Offers()
+	{
+		var adapter = Adapter<Angebote_Preview>("listView1");
+		return Enumerable.Range(0, adapter.Count).Select(adapter.GetItem).ToList();
+	}
+
+	/// <summary>Taps a tab and waits until its list has rows (or shows its empty text).</summary>
+	public List<Angebote_Preview> OpenList(int tab)
+	{
+		Device.Tap("Tab" + tab);
+		WaitFor(() => App.CurrentState == ActivityState.Liste, "the list of tab " + tab);
+		Device.RunQueued(500);
+		return Offers();
+	}
+
+	public void Dispose()
+	{
+		if (Device != null && !Device.Finished)
+			Device.Quit();
+	}
+}
