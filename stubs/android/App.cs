@@ -21,15 +21,11 @@ namespace Android.App
 		public Content.PM.ScreenOrientation ScreenOrientation { get; set; }
 		public string Theme { get; set; }
 		public string Icon { get; set; }
-		public string Name { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ServiceAttribute : Attribute
 	{
-		public string Name { get; set; }
-		public bool Exported { get; set; }
-		public string Permission { get; set; }
 	}
 
 	public class Activity : ContextWrapper
@@ -38,12 +34,10 @@ namespace Android.App
 		internal View Focus;
 		ISharedPreferences _prefs;
 		Content.Res.Resources _res;
-		public Intent Intent { get; set; } = new Intent(Content.Intent.ActionMain);
 		public Window Window { get; } = new Window();
 		public IWindowManager WindowManager => Window.WindowManager;
 		public LayoutInflater LayoutInflater => new LayoutInflater(this);
 		public override Content.Res.Resources Resources => _res ??= Content.Res.Resources.System;
-		public bool IsFinishing { get; private set; }
 		// The window's content frame: the view given to SetContentView is its only child.
 		internal ViewGroup ContentView => _decor ??= new Widget.FrameLayout(this) { AttachedRoot = true };
 
@@ -55,7 +49,7 @@ namespace Android.App
 		protected virtual void OnDestroy() { }
 		protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 		public virtual void OnBackPressed() => Finish();
-		public virtual void Finish() { IsFinishing = true; Device.Current?.ActivityFinished(this); }
+		public virtual void Finish() => Device.Current?.ActivityFinished(this);
 
 		// The device drives the life cycle through these.
 		internal void PerformCreate(Bundle b) => OnCreate(b);
@@ -66,11 +60,15 @@ namespace Android.App
 		internal void PerformDestroy() => OnDestroy();
 		internal void PerformActivityResult(int code, Result r, Intent data) => OnActivityResult(code, r, data);
 
-		public void SetContentView(int layoutResId) => SetContentView(LayoutInflater.Inflate(layoutResId, null));
+		public void SetContentView(int layoutResId)
+		{
+			ContentView.RemoveAllViews();
+			LayoutInflater.Inflate(layoutResId, ContentView);
+		}
 		public void SetContentView(View view)
 		{
 			ContentView.RemoveAllViews();
-			view.LayoutParameters ??= new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
+			view.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 			ContentView.AddView(view);
 		}
 
@@ -97,17 +95,11 @@ namespace Android.App
 		// One preferences file per activity class, as Activity.getPreferences does.
 		public ISharedPreferences GetPreferences(FileCreationMode mode) =>
 			_prefs ??= new FilePreferences(Path.Combine(Device.Current.DataDir, "shared_prefs", GetType().FullName + ".prefs"));
-		public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) =>
-			new FilePreferences(Path.Combine(Device.Current.DataDir, "shared_prefs", name + ".prefs"));
 	}
-
-	public class Application : ContextWrapper { }
 
 	public class Service : ContextWrapper
 	{
 		public virtual void OnCreate() { }
-		public virtual void OnDestroy() { }
-		public void StopSelf() { }
 	}
 
 	// Runs each started intent on its own worker thread, as an IntentService does.
@@ -119,21 +111,17 @@ namespace Android.App
 		internal void HandleIntent(Intent intent) => OnHandleIntent(intent);
 	}
 
-	public class Dialog : Java.Lang.Object, IDialogInterface
+	public class Dialog : Java.Lang.Object
 	{
 		public Context Context { get; }
 		public bool Showing { get; private set; }
-		public bool IsShowing => Showing;
 		internal bool Cancelable = true;
 		public string Title { get; protected set; }
 		public string Message { get; protected set; }
 		public Dialog(Context context) { Device.CheckMainThread("Can't create handler inside thread that has not called Looper.prepare()"); Context = context; }
-		public void SetTitle(string title) => Title = title;
-		public void SetCancelable(bool c) => Cancelable = c;
 		public virtual void Show() { if (Showing) return; Showing = true; Device.Current.DialogShown(this); }
 		public virtual void Dismiss() { if (!Showing) return; Showing = false; Device.Current.DialogDismissed(this); }
 		public virtual void Cancel() => Dismiss();
-		public void Hide() => Dismiss();
 		public override string ToString() => GetType().Name + ": " + string.Join(" | ", ScreenLines());
 		internal virtual IEnumerable<string> ScreenLines()
 		{
@@ -159,8 +147,8 @@ namespace Android.App
 				if (i < 0 && int.TryParse(textOrIndex, out var n) && n >= 0 && n < Items.Length) i = n;
 				if (i >= 0) { Dismiss(); OnItem?.Invoke(this, new DialogClickEventArgs(i)); return; }
 			}
-			if (Positive != null && Positive == textOrIndex) { Dismiss(); OnPositive?.Invoke(this, new DialogClickEventArgs(DialogInterface.ButtonPositive)); return; }
-			if (Negative != null && Negative == textOrIndex) { Dismiss(); OnNegative?.Invoke(this, new DialogClickEventArgs(DialogInterface.ButtonNegative)); return; }
+			if (Positive != null && Positive == textOrIndex) { Dismiss(); OnPositive?.Invoke(this, new DialogClickEventArgs(-1)); return; }
+			if (Negative != null && Negative == textOrIndex) { Dismiss(); OnNegative?.Invoke(this, new DialogClickEventArgs(-2)); return; }
 			throw new ArgumentException("the dialog has no button or item " + textOrIndex);
 		}
 

@@ -7,7 +7,7 @@ using StandIn;
 
 namespace Android.Content
 {
-	public enum FileCreationMode { Private = 0, WorldReadable = 1, WorldWriteable = 2, Append = 32768 }
+	public enum FileCreationMode { Private = 0 }
 
 	public abstract class Context : Java.Lang.Object
 	{
@@ -17,7 +17,6 @@ namespace Android.Content
 		public virtual Res.Resources Resources => Res.Resources.System;
 		public ContentResolver ContentResolver => _resolver ??= new ContentResolver();
 		public virtual string PackageName => Device.Current?.PackageName;
-		public virtual Context ApplicationContext => this;
 
 		public virtual object GetSystemService(string name)
 		{
@@ -60,14 +59,13 @@ namespace Android.Content
 	{
 		public const string ActionCall = "android.intent.action.CALL", ActionView = "android.intent.action.VIEW",
 			ActionSend = "android.intent.action.SEND", ActionGetContent = "android.intent.action.GET_CONTENT",
-			ActionChooser = "android.intent.action.CHOOSER", ActionMain = "android.intent.action.MAIN",
+			ActionChooser = "android.intent.action.CHOOSER",
 			ExtraEmail = "android.intent.extra.EMAIL", ExtraSubject = "android.intent.extra.SUBJECT",
 			ExtraText = "android.intent.extra.TEXT", ExtraIntent = "android.intent.extra.INTENT",
 			ExtraTitle = "android.intent.extra.TITLE";
 		public string Action { get; set; }
 		public Net.Uri Data { get; set; }
 		public string Type { get; set; }
-		public string Package { get; set; }
 		public Type Component { get; set; }
 		public ICollection<string> Categories { get; } = new List<string>();
 		public readonly Dictionary<string, object> Extras = new Dictionary<string, object>();
@@ -80,21 +78,13 @@ namespace Android.Content
 		public Intent SetAction(string a) { Action = a; return this; }
 		public Intent SetType(string t) { Type = t; return this; }
 		public Intent SetData(Net.Uri u) { Data = u; return this; }
-		public Intent SetPackage(string p) { Package = p; return this; }
 		public Intent AddCategory(string c) { Categories.Add(c); return this; }
 		public Intent PutExtra(string key, string v) { Extras[key] = v; return this; }
 		public Intent PutExtra(string key, string[] v) { Extras[key] = v; return this; }
-		public Intent PutExtra(string key, int v) { Extras[key] = v; return this; }
-		public Intent PutExtra(string key, long v) { Extras[key] = v; return this; }
-		public Intent PutExtra(string key, bool v) { Extras[key] = v; return this; }
 		public Intent PutExtra(string key, Net.Uri v) { Extras[key] = v; return this; }
 		public Intent PutExtra(string key, Intent v) { Extras[key] = v; return this; }
-		public Intent PutExtra(string key, Android.OS.Bundle v) { Extras[key] = v; return this; }
 		public string GetStringExtra(string key) => Extras.TryGetValue(key, out var v) ? v as string : null;
 		public string[] GetStringArrayExtra(string key) => Extras.TryGetValue(key, out var v) ? v as string[] : null;
-		public int GetIntExtra(string key, int def) => Extras.TryGetValue(key, out var v) && v is int i ? i : def;
-		public bool GetBooleanExtra(string key, bool def) => Extras.TryGetValue(key, out var v) && v is bool b ? b : def;
-		public bool HasExtra(string key) => Extras.ContainsKey(key);
 		public T GetExtra<T>(string key) where T : class => Extras.TryGetValue(key, out var v) ? v as T : null;
 
 		public static Intent CreateChooser(Intent target, string title)
@@ -132,12 +122,8 @@ namespace Android.Content
 		public DialogClickEventArgs(int which) { Which = which; }
 	}
 
-	public interface IDialogInterface { void Dismiss(); void Cancel(); }
-	public static class DialogInterface { public const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3; }
-
 	public interface ISharedPreferences
 	{
-		bool Contains(string key);
 		bool GetBoolean(string key, bool defValue);
 		int GetInt(string key, int defValue);
 		long GetLong(string key, long defValue);
@@ -153,10 +139,7 @@ namespace Android.Content
 		ISharedPreferencesEditor PutLong(string key, long value);
 		ISharedPreferencesEditor PutFloat(string key, float value);
 		ISharedPreferencesEditor PutString(string key, string value);
-		ISharedPreferencesEditor Remove(string key);
-		ISharedPreferencesEditor Clear();
 		bool Commit();
-		void Apply();
 	}
 
 	// Preferences kept as one file of "type<TAB>key<TAB>value" lines (value escaped); written on Commit.
@@ -209,7 +192,6 @@ namespace Android.Content
 				throw new InvalidCastException($"preference {key} is {v.GetType().Name}, not {typeof(T).Name}");
 			}
 		}
-		public bool Contains(string key) { lock (_lock) return _values.ContainsKey(key); }
 		public bool GetBoolean(string key, bool d) => Get(key, d);
 		public int GetInt(string key, int d) => Get(key, d);
 		public long GetLong(string key, long d) => Get(key, d);
@@ -221,7 +203,6 @@ namespace Android.Content
 		{
 			readonly FilePreferences _p;
 			readonly Dictionary<string, object> _changes = new Dictionary<string, object>();
-			bool _clear;
 			public Editor(FilePreferences p) { _p = p; }
 			ISharedPreferencesEditor Put(string k, object v) { _changes[k] = v; return this; }
 			public ISharedPreferencesEditor PutBoolean(string k, bool v) => Put(k, v);
@@ -229,14 +210,10 @@ namespace Android.Content
 			public ISharedPreferencesEditor PutLong(string k, long v) => Put(k, v);
 			public ISharedPreferencesEditor PutFloat(string k, float v) => Put(k, v);
 			public ISharedPreferencesEditor PutString(string k, string v) => Put(k, v);
-			public ISharedPreferencesEditor Remove(string k) => Put(k, null);
-			public ISharedPreferencesEditor Clear() { _clear = true; return this; }
-			public void Apply() => Commit();
 			public bool Commit()
 			{
 				lock (_p._lock)
 				{
-					if (_clear) _p._values.Clear();
 					foreach (var kv in _changes)
 						if (kv.Value == null) _p._values.Remove(kv.Key); else _p._values[kv.Key] = kv.Value;
 					_changes.Clear();
@@ -270,9 +247,6 @@ namespace Android.Content
 	public sealed class BroadcastReceiverAttribute : Attribute
 	{
 		public string Permission { get; set; }
-		public bool Enabled { get; set; } = true;
-		public bool Exported { get; set; }
-		public string Name { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -280,9 +254,6 @@ namespace Android.Content
 	{
 		public string[] Actions { get; }
 		public string[] Categories { get; set; }
-		public string DataScheme { get; set; }
-		public string DataMimeType { get; set; }
-		public int Priority { get; set; }
 		public IntentFilterAttribute(string[] actions) { Actions = actions; }
 	}
 }
@@ -290,6 +261,6 @@ namespace Android.Content
 namespace Android.Content.PM
 {
 	[Flags]
-	public enum ConfigChanges { Mcc = 1, Mnc = 2, Locale = 4, Touchscreen = 8, Keyboard = 16, KeyboardHidden = 32, Navigation = 64, Orientation = 128, ScreenLayout = 256, UiMode = 512, ScreenSize = 1024, SmallestScreenSize = 2048 }
-	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5 }
+	public enum ConfigChanges { Locale = 4, KeyboardHidden = 32, Orientation = 128, ScreenSize = 1024 }
+	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
 }

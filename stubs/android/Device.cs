@@ -235,7 +235,7 @@ namespace StandIn
 		void CheckShown(View v, string name)
 		{
 			if (!v.IsShown) throw new InvalidOperationException(name + " is not visible");
-			if (TopDialog != null) throw new InvalidOperationException("a dialog is on top: " + (TopDialog.Title ?? TopDialog.Message));
+			if (TopDialog != null) throw new InvalidOperationException("a dialog is on top: " + TopDialog);
 		}
 
 		public void Tap(string id) => OnMain(() =>
@@ -248,7 +248,7 @@ namespace StandIn
 				CheckShown(list, parts[0]);
 				var row = list.RowView(int.Parse(parts[1]));
 				v = FindIn(row, parts[2]) ?? throw new ArgumentException("no view " + parts[2] + " in row " + parts[1]);
-				if (v.Visibility != ViewStates.Visible) throw new InvalidOperationException(parts[2] + " is not visible");
+				CheckShown(v, id);
 			}
 			else { v = Need(id); CheckShown(v, id); }
 			v.Tap();
@@ -364,7 +364,9 @@ namespace StandIn
 			if (Activity == null) w.WriteLine("(no app)");
 			else if (Finished) w.WriteLine("(app closed)");
 			else ScreenPrinter.Print(Activity.ContentView, w);
-			foreach (var d in Dialogs.ToList())
+			List<Dialog> shown;
+			lock (Dialogs) shown = Dialogs.ToList();
+			foreach (var d in shown)
 			{
 				w.WriteLine("dialog:");
 				foreach (var l in d.ScreenLines()) w.WriteLine("  " + l);
@@ -388,16 +390,13 @@ namespace StandIn
 		{
 			if (name.Contains('.'))
 			{
-				var app = Current?.AppAssembly;
 				var parts = name.Split('.');
-				for (int k = parts.Length - 1; k >= 1 && app != null; k--)
+				for (int k = parts.Length; k >= 1; k--)
 				{
-					var t = app.GetType(string.Join(".", parts.Take(k)) + (k < parts.Length ? "+" + string.Join("+", parts.Skip(k)) : ""))
-						?? (k == parts.Length - 1 ? app.GetType(name) : null);
+					var n = string.Join(".", parts.Take(k)) + string.Concat(parts.Skip(k).Select(p => "+" + p));
+					var t = Current?.AppAssembly?.GetType(n) ?? typeof(View).Assembly.GetType(n);
 					if (t != null) return t;
 				}
-				var host = typeof(View).Assembly.GetType(name);
-				if (host != null) return host;
 			}
 			else
 				foreach (var ns in new[] { "Android.Widget.", "Android.Views.", "Android.Webkit." })

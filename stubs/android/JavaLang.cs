@@ -5,12 +5,10 @@ namespace Java.Lang
 {
 	public class Object : IDisposable
 	{
-		public IntPtr Handle => IntPtr.Zero;
 		public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
 		protected virtual void Dispose(bool disposing) { }
 		public static implicit operator Object(int value) => new Integer(value);
 		public static implicit operator Object(string value) => value == null ? null : new String(value);
-		public virtual T JavaCast<T>() where T : class => this as T;
 	}
 
 	// Boxed value; ToString shows the value (SelectedItem, GetItem of host adapters).
@@ -31,7 +29,6 @@ namespace Java.Lang
 	public sealed class Integer : Wrapper, IConvertible
 	{
 		public Integer(int value) : base(value) { }
-		public int IntValue() => (int)Value;
 		public static implicit operator int(Integer i) => (int)i.Value;
 		TypeCode IConvertible.GetTypeCode() => TypeCode.Int32;
 		IConvertible C => (int)Value;

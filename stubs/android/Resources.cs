@@ -56,9 +56,6 @@ namespace Android.Content.Res
 			_ids.TryGetValue(kind, out var d) && d.TryGetValue(name, out var v) ? v
 			: throw new NotFoundException($"no {kind.ToLowerInvariant()} resource named {name}");
 
-		public string GetResourceEntryName(int id) =>
-			Name("Id", id) ?? Name("Layout", id) ?? Name("Drawable", id) ?? throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
-
 		/// <summary>File of drawable resource <paramref name="id"/>; throws NotFoundException if the id or file is missing.</summary>
 		public string DrawablePath(int id)
 		{
@@ -107,13 +104,6 @@ namespace Android.Runtime
 	}
 
 	public static class ResourceIdManager { public static void UpdateIdValues() { } }
-
-	[AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
-	public sealed class RegisterAttribute : Attribute
-	{
-		public RegisterAttribute(string name) { }
-		public RegisterAttribute(string name, string signature, string connector) { }
-	}
 }
 
 namespace Android

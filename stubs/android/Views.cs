@@ -17,7 +17,6 @@ namespace Android.Views
 	{
 		public const int NoId = -1;
 		public interface IOnTouchListener { bool OnTouch(View v, MotionEvent e); }
-		public interface IOnClickListener { void OnClick(View v); }
 
 		public static class MeasureSpec
 		{
@@ -42,13 +41,9 @@ namespace Android.Views
 		public bool Clickable { get; set; }
 		public bool Enabled { get; set; } = true;
 		public bool Selected { get; set; }
-		public virtual bool Focusable { get; set; }
 		public int Top { get; internal set; }
-		public int Left { get; internal set; }
 		public int MeasuredWidth { get; private set; }
 		public int MeasuredHeight { get; private set; }
-		public int Width => MeasuredWidth;
-		public int Height => MeasuredHeight;
 		internal Graphics.Drawables.Drawable Background;
 		internal Color? BackgroundColor;
 
@@ -59,6 +54,7 @@ namespace Android.Views
 			get => _visibility;
 			set
 			{
+				if (IsAttached) CheckThread();
 				var old = _visibility;
 				_visibility = value;
 				if (old == ViewStates.Gone && value != ViewStates.Gone) Relayout();
@@ -107,7 +103,7 @@ namespace Android.Views
 			}
 		}
 
-		public Java.Lang.Object WindowToken => IsLaidOut ? (Context as App.Activity)?.Window : null;
+		public Java.Lang.Object WindowToken => IsAttached ? (Context as App.Activity)?.Window : null; // gone views are attached too
 
 		public void SetOnTouchListener(IOnTouchListener l) => _touch = l;
 		public virtual bool OnTouchEvent(MotionEvent e)
@@ -223,7 +219,6 @@ namespace Android.Views
 		internal override IEnumerable<View> Children => _children;
 		public int ChildCount => _children.Count;
 		public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
-		public int IndexOfChild(View child) => _children.IndexOf(child);
 
 		public virtual void AddView(View child) => AddView(child, -1);
 		public virtual void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, -1); }
@@ -290,7 +285,6 @@ namespace Android.Views
 		static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
 		readonly Context _context;
 		public LayoutInflater(Context context) { _context = context; }
-		public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
 		public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
@@ -300,7 +294,8 @@ namespace Android.Views
 			var res = Content.Res.Resources.System;
 			var doc = XDocument.Load(res.LayoutPath(resource));
 			var view = Build(doc.Root, res);
-			if (root != null && attachToRoot) { root.AddView(view); return root; }
+			if (root == null) view.LayoutParameters = null; // without a parent the root's layout_* attributes are dropped, as on Android
+			else if (attachToRoot) { root.AddView(view); return root; }
 			return view;
 		}
 
@@ -322,7 +317,6 @@ namespace Android.Views
 			var bg = Attr("background");
 			if (bg != null && bg.StartsWith("@drawable/")) v.SetBackgroundResource(res.Id("Drawable", bg.Substring(10)));
 			if (Attr("enabled") == "false") v.Enabled = false;
-			if (Attr("clickable") is string cl) v.Clickable = cl == "true";
 			if (v is Widget.TextView tv && Attr("text") is string text) tv.Text = text;
 			if (v is Widget.CompoundButton cb && Attr("checked") == "true") cb.Checked = true;
 			if (v is Widget.ToggleButton tb) { tb.TextOn = Attr("textOn") ?? tb.TextOn; tb.TextOff = Attr("textOff") ?? tb.TextOff; }
@@ -364,13 +358,9 @@ namespace Android.Views
 		float[] _x, _y;
 		int[] _ids;
 		public MotionEventActions Action { get; private set; }
-		public MotionEventActions ActionMasked => Action & MotionEventActions.Mask;
-		public long DownTime { get; private set; }
-		public long EventTime { get; private set; }
-		public int PointerCount => _ids.Length;
 
 		public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) =>
-			new MotionEvent { DownTime = downTime, EventTime = eventTime, Action = action, _x = new[] { x }, _y = new[] { y }, _ids = new[] { 0 } };
+			new MotionEvent { Action = action, _x = new[] { x }, _y = new[] { y }, _ids = new[] { 0 } };
 
 		public float GetX() => _x[0];
 		public float GetY() => _y[0];
@@ -398,17 +388,12 @@ namespace Android.Views
 			public virtual void OnScaleEnd(ScaleGestureDetector detector) { }
 		}
 
-		readonly IOnScaleGestureListener _listener;
-		public ScaleGestureDetector(Context context, IOnScaleGestureListener listener) { _listener = listener; }
-		public bool IsInProgress { get; private set; }
-		public float ScaleFactor { get; private set; } = 1f;
-		public float FocusX { get; private set; }
-		public float FocusY { get; private set; }
-		public bool OnTouchEvent(MotionEvent e)
-		{
-			if (e.PointerCount < 2 && IsInProgress) { IsInProgress = false; _listener.OnScaleEnd(this); }
-			return true;
-		}
+		public ScaleGestureDetector(Context context, IOnScaleGestureListener listener) { }
+		public bool IsInProgress => false;
+		public float ScaleFactor => 1f;
+		public float FocusX => 0f;
+		public float FocusY => 0f;
+		public bool OnTouchEvent(MotionEvent e) => true;
 	}
 
 	public class Display : Java.Lang.Object

@@ -23,14 +23,12 @@ namespace Android.Widget
 	}
 
 	public class FrameLayout : ViewGroup { public FrameLayout(Context context) : base(context) { } }
-	public class RelativeLayout : ViewGroup { public RelativeLayout(Context context) : base(context) { } }
 
 	public class ScrollView : FrameLayout
 	{
 		public ScrollView(Context context) : base(context) { }
-		public int ScrollX { get; private set; }
 		public int ScrollY { get; private set; }
-		public void ScrollTo(int x, int y) { ScrollX = Math.Max(0, x); ScrollY = Math.Max(0, y); }
+		public void ScrollTo(int x, int y) => ScrollY = Math.Max(0, y);
 		internal override (int w, int h) OnMeasureContent(int ws, int hs) => MeasureChildren(ws, Spec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified), null);
 	}
 
@@ -46,8 +44,6 @@ namespace Android.Widget
 		public float TextSize { get => Paint.TextSize; set => Paint.TextSize = value; }
 		public int LineHeight => (int)Math.Round(TextSize * 1.17f);
 		public int LineCount => LinesFor(MeasuredWidth > 0 ? MeasuredWidth : Device.Current?.DisplayWidth ?? 720);
-		public Color TextColor { get; private set; } = Color.Black;
-		public void SetTextColor(Color c) => TextColor = c;
 
 		int LinesFor(int width) => Math.Max(1, new global::Android.Text.StaticLayout(_text, Paint, Math.Max(0, width), global::Android.Text.Layout.Alignment.AlignNormal, 1f, 0f, false).LineCount);
 		internal override (int w, int h) OnMeasureContent(int ws, int hs)
@@ -63,24 +59,21 @@ namespace Android.Widget
 
 	public class EditText : TextView
 	{
-		public EditText(Context context) : base(context) { Focusable = true; Clickable = true; }
+		public EditText(Context context) : base(context) { Clickable = true; }
 		internal override string ScreenState() => "edit " + base.ScreenState();
 	}
 
-	public class Button : TextView { public Button(Context context) : base(context) { Clickable = true; Focusable = true; } }
+	public class Button : TextView { public Button(Context context) : base(context) { Clickable = true; } }
 
 	public class CompoundButton : Button
 	{
 		bool _checked;
 		public CompoundButton(Context context) : base(context) { }
-		public virtual bool Checked { get => _checked; set { if (_checked == value) return; _checked = value; CheckedChange?.Invoke(this, EventArgs.Empty); Invalidate(); } }
-		public event EventHandler CheckedChange;
+		public virtual bool Checked { get => _checked; set { if (_checked == value) return; _checked = value; Invalidate(); } }
 		public void Toggle() => Checked = !Checked;
 		public override bool PerformClick() { Toggle(); return base.PerformClick(); }
 		internal override string ScreenState() => (Checked ? "checked" : "not checked") + (Text.Length > 0 ? " " + base.ScreenState() : "");
 	}
-
-	public class CheckBox : CompoundButton { public CheckBox(Context context) : base(context) { } }
 
 	public class ToggleButton : CompoundButton
 	{
@@ -107,36 +100,20 @@ namespace Android.Widget
 		}
 	}
 
-	public class ImageButton : ImageView { public ImageButton(Context context) : base(context) { Clickable = true; Focusable = true; } }
+	public class ImageButton : ImageView { public ImageButton(Context context) : base(context) { Clickable = true; } }
 
 	public class ProgressBar : View
 	{
 		int _progress, _max = 100;
 		public ProgressBar(Context context) : base(context) { }
 		public int Max { get => _max; set { _max = Math.Max(0, value); if (_progress > _max) Progress = _max; } }
-		public int Progress
-		{
-			get => _progress;
-			set
-			{
-				int p = Math.Clamp(value, 0, _max);
-				if (p == _progress) return;
-				_progress = p;
-				OnProgressChanged();
-				Invalidate();
-			}
-		}
-		internal virtual void OnProgressChanged() { }
+		public int Progress { get => _progress; set => _progress = Math.Clamp(value, 0, _max); } // any thread may set it, as on Android
 		internal override string ScreenState() => $"progress {_progress}/{_max}";
 	}
 
 	public class SeekBar : ProgressBar
 	{
-		public class ProgressChangedEventArgs : EventArgs { public int Progress { get; init; } public bool FromUser { get; init; } public SeekBar SeekBar { get; init; } }
-		bool _fromUser;
-		public SeekBar(Context context) : base(context) { Clickable = true; Focusable = true; }
-		public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
-		internal override void OnProgressChanged() => ProgressChanged?.Invoke(this, new ProgressChangedEventArgs { Progress = Progress, FromUser = _fromUser, SeekBar = this });
+		public SeekBar(Context context) : base(context) { Clickable = true; }
 		int Track => MeasuredWidth > 0 ? MeasuredWidth : Device.Current?.DisplayWidth ?? 720;
 
 		public override bool OnTouchEvent(MotionEvent e)
@@ -144,11 +121,7 @@ namespace Android.Widget
 			if (!Enabled) return false;
 			var a = e.Action & MotionEventActions.Mask;
 			if (a == MotionEventActions.Down || a == MotionEventActions.Move || a == MotionEventActions.Up)
-			{
-				_fromUser = true;
-				try { Progress = (int)Math.Round(e.GetX() / Track * Max); }
-				finally { _fromUser = false; }
-			}
+				Progress = (int)Math.Round(e.GetX() / Track * Max);
 			return true;
 		}
 
@@ -183,7 +156,6 @@ namespace Android.Widget
 		public abstract long GetItemId(int position);
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
 		public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
-		public virtual bool IsEmpty => Count == 0;
 		public virtual void NotifyDataSetChanged() { foreach (var o in _observers.ToList()) o.DataChanged(); }
 		internal void Observe(AdapterView v) { if (!_observers.Contains(v)) _observers.Add(v); }
 		internal void Unobserve(AdapterView v) => _observers.Remove(v);
@@ -222,14 +194,11 @@ namespace Android.Widget
 		// As Xamarin.Android does, a .NET list handed in is copied into the adapter's own (Java) list:
 		// later changes to that list are not seen, changes through the adapter don't reach it.
 		public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource) { _items = new List<T>(objects); }
-		public ArrayAdapter(Context context, int resource, T[] objects) : this(context, resource, new List<T>(objects)) { }
 		public override int Count => _items.Count;
 		internal override object ItemAt(int position) => _items[position];
 		public new T GetItem(int position) => _items[position];
 		public int GetPosition(T item) => _items.IndexOf(item);
 		public void Add(T item) { _items.Add(item); NotifyDataSetChanged(); }
-		public void Insert(T item, int index) { _items.Insert(index, item); NotifyDataSetChanged(); }
-		public void Remove(T item) { _items.Remove(item); NotifyDataSetChanged(); }
 		public virtual void Clear() { _items.Clear(); NotifyDataSetChanged(); }
 	}
 
@@ -329,7 +298,6 @@ namespace Android.Widget
 
 		// The rows on screen after the last layout pass (first visible row is child 0).
 		public new View GetChildAt(int index) => index >= 0 && index < _visible ? RowView(_first + index) : null;
-		public new int ChildCount => _visible;
 
 		public void SetSelectionFromTop(int position, int y)
 		{
@@ -338,7 +306,6 @@ namespace Android.Widget
 			_first = position; _firstTop = y;
 			RequestLayoutPass();
 		}
-		public void SetSelection(int position) => SetSelectionFromTop(position, 0);
 
 		int Viewport => LayoutParameters?.Height >= 0 ? LayoutParameters.Height : (Device.Current?.DisplayHeight ?? 1280) - 300;
 		int RowWidth => LayoutParameters?.Width >= 0 ? LayoutParameters.Width : Device.Current?.DisplayWidth ?? 720;
@@ -416,7 +383,6 @@ namespace Android.Widget
 		protected AbsSpinner(Context context) : base(context) { }
 		public int SelectedItemPosition => _selected;
 		public Java.Lang.Object SelectedItem => _selected >= 0 && _selected < Count ? Adapter.GetItem(_selected) : null;
-		public long SelectedItemId => _selected >= 0 && _selected < Count ? Adapter.GetItemId(_selected) : long.MinValue;
 		public View SelectedView => _selected >= 0 && _selected < Count ? RowView(_selected) : null;
 		internal override void AdapterChanged() { _selected = Count > 0 ? 0 : -1; _reported = int.MinValue; }
 		internal override void DataChanged()
@@ -467,16 +433,15 @@ namespace Android.Widget
 
 namespace Android.Webkit
 {
-	public class WebView : Widget.AbsoluteLayout
+	public class WebView : ViewGroup
 	{
 		public WebView(Context context) : base(context) { }
 		public string Data { get; private set; }
-		public string BaseUrl { get; private set; }
 		bool _cleared;
 		public void LoadData(string data, string mimeType, string encoding) => LoadDataWithBaseURL(null, data, mimeType, encoding, null);
 		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
 		{
-			BaseUrl = baseUrl; Data = data; _cleared = false; Invalidate();
+			Data = data; _cleared = false; Invalidate();
 		}
 		public void ClearView() { _cleared = true; Invalidate(); }
 
@@ -495,9 +460,4 @@ namespace Android.Webkit
 		}
 		internal override string ScreenState() => Widget.TextView.Quote(PlainText);
 	}
-}
-
-namespace Android.Widget
-{
-	public class AbsoluteLayout : ViewGroup { public AbsoluteLayout(Context context) : base(context) { } }
 }
