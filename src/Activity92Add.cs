@@ -51,6 +51,8 @@ namespace garmetec
 		}
 
 		public void BtnAddPinClick(){
+			// A new pin of its own, so a pin viewed on the wall is not overwritten and uploaded again.
+			PinData = new PinModel();
 			Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder (this);
 			alert.SetTitle ("Bild wählen");
 			alert.SetItems (GalleryOrCamera, listItemClicked);

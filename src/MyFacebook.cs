@@ -41,9 +41,12 @@ namespace garmetec
 
 		public void OnComplete(Android.OS.Bundle values)
 		{
-			// Called after authorize; the share is retried only when the session is now valid.
+			// Called after authorize; the session is stored and the share retried only when it is now valid.
 			if (_facebookSession.IsSessionValid)
+			{
+				FacebookSave();
 				SendShare();
+			}
 		}
 
 		public void OnFacebookError(Com.Facebook.Android.FacebookError error)
