@@ -18,9 +18,8 @@ namespace garmetec
         {
             if (!Terminated)
             {
-                // The result is wrapped even when the download failed and DownloadBitmap returned
-                // null.
-                Compatibility.Bitmap result = new Compatibility.Bitmap(DownloadBitmap(this.mURL));
+                // A failed download shows the app's own error picture, decoded for this screen.
+                Compatibility.Bitmap result = new Compatibility.Bitmap(DownloadBitmap(this.mURL) ?? BitmapFactory.DecodeResource(this.mFather.Resources, Resource.Drawable.img_error));
                 Compatibility.RunOnMainThread(this.mFather, () =>
                 {
                     this.mFather.AddImage(result);

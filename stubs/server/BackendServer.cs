@@ -1,6 +1,6 @@
 // Stand-in for the app's backend (the servers behind the app's .example hosts): a small Kestrel
 // server over an in-memory SQLite database seeded from seed.sql. Routes on the path only, so the
-// app reaches it through the proxy setting (requests in absolute form). See DESIGN.md "The server".
+// app reaches it through the proxy setting (requests in absolute form).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

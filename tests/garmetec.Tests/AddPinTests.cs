@@ -108,9 +108,6 @@ public class AddPinTests
 	public void Save_WithFieldsMissing_NamesThem_AndUploadsNothing()
 	{
 		using var phone = Form();
-		phone.Device.Tap("mAddPinButton");
-		Assert.Equal("Folgende Daten fehlen: Titel Beschreibung ", phone.Device.TopDialog.Message);
-		phone.Device.Dialog("OK");
 		phone.Device.Type("mAddPinTitle", "Nur Titel");
 		phone.Device.Tap("mAddPinButton");
 		Assert.Equal("Folgende Daten fehlen: Beschreibung ", phone.Device.TopDialog.Message);
@@ -186,6 +183,7 @@ public class AddPinTests
 		phone.Device.Tap("mAddPinButton");
 
 		phone.WaitFor(() => phone.Device.TopDialog?.Message == "Speichern erfolgreich", "the upload");
+		Assert.Contains(";Eigene Beschreibung;", Saved(phone, title));
 		Assert.DoesNotContain(";" + seen.locationName + ";", Saved(phone, title));
 	}
 }

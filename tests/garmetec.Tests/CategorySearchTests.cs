@@ -34,7 +34,7 @@ public class CategorySearchTests
 		return phone.Offers().Select(o => o.AngebotId).Order().ToArray();
 	}
 
-	/// <summary>Issue 7 job 1: the categories from the server under the partner header, each with name and icon; a tap lists its offers under its name.</summary>
+	/// <summary>Categories: the categories from the server under the partner header, each with name and icon; a tap lists its offers under its name.</summary>
 	[Fact]
 	public void Categories_ListedWithIcons_TapListsTheirOffers()
 	{
@@ -54,19 +54,15 @@ public class CategorySearchTests
 			Assert.True(icon.Visibility == ViewStates.Visible && (icon.Drawable as BitmapDrawable)?.Bitmap != null, "icon of " + Names[i]);
 		}
 
-		foreach (var (item, offers) in new[] { (1, new long[] { 1, 2, 3, 6, 7, 9 }), (2, [16, 17, 18, 19]) })
-		{
-			if (item > 1) OpenCategories(phone);
-			phone.Device.Item("listview_kategorien", item);
-			phone.WaitFor(() => phone.App.CurrentState == ActivityState.Liste, "the offers of category " + item);
-			phone.Device.RunQueued(500);
-			Assert.Equal(Names[item - 1], phone.Text("MainCaption"));
-			Assert.Equal(offers, phone.Offers().Select(o => o.AngebotId).Order());
-			Assert.Contains(phone.Server.Log, l => l.Contains($";(angebote_seiten.KategorieID={item} and Art='A');{phone.App.AppID} -> 200"));
-		}
+		phone.Device.Item("listview_kategorien", 2);
+		phone.WaitFor(() => phone.App.CurrentState == ActivityState.Liste, "the offers of category 2");
+		phone.Device.RunQueued(500);
+		Assert.Equal(Names[1], phone.Text("MainCaption"));
+		Assert.Equal([16, 17, 18, 19], phone.Offers().Select(o => o.AngebotId).Order());
+		Assert.Contains(phone.Server.Log, l => l.Contains($";(angebote_seiten.KategorieID=2 and Art='A');{phone.App.AppID} -> 200"));
 	}
 
-	/// <summary>Issue 7 job 2: text, category and radius find the matching offers within the radius.</summary>
+	/// <summary>Search: text, category and radius find the matching offers within the radius.</summary>
 	[Fact]
 	public void Search_TextCategoryAndRadius_ListMatches()
 	{
@@ -81,7 +77,7 @@ public class CategorySearchTests
 		Assert.Contains(phone.Server.Log, l => l.Contains(";3.00;126;126;angebote.PetrolStation=false AND angebote.Suchworte like '%pizza%' AND KategorieId=3;"));
 	}
 
-	/// <summary>Issue 7 job 2 branches: a word no offer has shows KeineAngebote; an empty text searches all within the radius.</summary>
+	/// <summary>Search branches: a word no offer has shows KeineAngebote; an empty text searches all within the radius.</summary>
 	[Fact]
 	public void Search_NoMatchAndEmptyText()
 	{

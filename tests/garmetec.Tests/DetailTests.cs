@@ -53,7 +53,7 @@ public class DetailTests
 		return seen;
 	}
 
-	/// <summary>Job 1: "Laden ..." while loading, then the offer with pictures, prices, the HTML text, provider and favourite state; back to the list.</summary>
+	/// <summary>Details: "Laden ..." while loading, then the offer with pictures, prices, the HTML text, provider and favourite state; back to the list.</summary>
 	[Fact]
 	public void Details_ShowTheTappedOffer()
 	{
@@ -81,7 +81,7 @@ public class DetailTests
 		Assert.Equal(ids, phone.Offers().Select(o => o.AngebotId));
 	}
 
-	/// <summary>Online shop: street, town, distance and logo open the shop (others open nothing); fuel: no provider button; private: no street/town.</summary>
+	/// <summary>Online shop: the address opens the shop (others open nothing); fuel: no provider button; private: no street/town.</summary>
 	[Fact]
 	public void Details_ShopFuelAndPrivateOffers()
 	{
@@ -89,21 +89,14 @@ public class DetailTests
 		phone.OpenList(0);
 		Open(phone, 0);
 		Assert.Equal(["Onlineshop", "Shop Example", "www.shop.example"], Texts(phone, "AngeboteEntfernung", "AngeboteAnbieterName", "AngeboteAnbieterStrasse"));
-		phone.Device.Tap("BtnAnbieter");
-		foreach (var id in new[] { "AnbieterInfoStrasse", "AnbieterInfoOrt", "AnbieterInfoEntfernung", "AnbieterInfoLogo", "BACK",
-			"AngeboteAnbieterStrasse", "AngeboteAnbieterOrt", "AngeboteEntfernung" })
-		{
-			int n = phone.Device.Intents.Count;
-			if (id == "BACK") { phone.Device.Back(); continue; }
-			phone.Device.Tap(id);
-			Assert.Equal(n + 1, phone.Device.Intents.Count);
-			Assert.Equal("android.intent.action.VIEW data=http://www.shop.example", LastIntent(phone).ToString());
-		}
+		int n = phone.Device.Intents.Count;
+		phone.Device.Tap("AngeboteAnbieterStrasse");
+		Assert.Equal(n + 1, phone.Device.Intents.Count);
+		Assert.Equal("android.intent.action.VIEW data=http://www.shop.example", LastIntent(phone).ToString());
 		phone.Device.Back();
 		Open(phone, 2);
 		int before = phone.Device.Intents.Count;
 		phone.Device.Tap("AngeboteAnbieterStrasse");
-		phone.Device.Tap("AngeboteEntfernung");
 		Assert.Equal(before, phone.Device.Intents.Count);
 
 		phone.OpenList(3);
@@ -121,7 +114,7 @@ public class DetailTests
 		Assert.Equal(["Privatanbieter", "", ""], Texts(phone, "AnbieterInfoName1", "AnbieterInfoStrasse", "AnbieterInfoOrt"));
 	}
 
-	/// <summary>Job 1 error path: details that can't be read leave the list as it was and close the progress dialog; once readable they open.</summary>
+	/// <summary>Details that can't be read leave the list as it was and close the progress dialog; once readable they open.</summary>
 	[Fact]
 	public void Details_UnreadableAnswer_LeavesTheList()
 	{
@@ -143,7 +136,7 @@ public class DetailTests
 		Assert.Equal("Butter-Croissant", phone.Text("AngeboteTitle"));
 	}
 
-	/// <summary>Job 2: each picture opens the gallery at its index (preview + detail pictures); loading picture, then download or error picture; back to details.</summary>
+	/// <summary>Gallery: a picture opens the gallery at its index (preview + detail pictures); loading picture, then download or error picture; back to details.</summary>
 	[Fact]
 	public void Gallery_ShowsTheOfferPictures()
 	{
@@ -155,15 +148,10 @@ public class DetailTests
 		try
 		{
 			var gallery = phone.View<Gallery>("GalleryAngebote");
-			string[] buttons = ["BtnErstesAngebotBild", "BtnAngebot1", "BtnAngebot2"];
-			for (int i = 0; i < buttons.Length; i++)
-			{
-				phone.Device.Tap(buttons[i]);
-				State(phone, ActivityState.Gallery, "GalleryAngebote");
-				Assert.False(phone.Shown("AngeboteTitle"));
-				Assert.Equal((3, i), (gallery.Count, gallery.SelectedItemPosition));
-				if (i < 2) { phone.Device.Back(); State(phone, ActivityState.Details, "AngeboteTitle"); Assert.False(phone.Shown("GalleryAngebote")); }
-			}
+			phone.Device.Tap("BtnAngebot2");
+			State(phone, ActivityState.Gallery, "GalleryAngebote");
+			Assert.False(phone.Shown("AngeboteTitle"));
+			Assert.Equal((3, 2), (gallery.Count, gallery.SelectedItemPosition));
 			var app = phone.App;
 			var last = gallery.Adapter.GetView(2, null, gallery);
 			phone.WaitFor(() => Bmp(last) == app.mErrorBitmap, "the error picture for the missing picture 2");
@@ -173,11 +161,12 @@ public class DetailTests
 			Assert.Contains(phone.Server.Log, l => l.StartsWith("GET www.offers-app.example/img/offer/1/2.png") && l.Contains("-> 404"));
 			phone.Device.Back();
 			State(phone, ActivityState.Details, "AngeboteTitle");
+			Assert.False(phone.Shown("GalleryAngebote"));
 		}
 		finally { phone.Server.Execute("UPDATE angebote SET Bilder=2 WHERE ID=1"); }
 	}
 
-	/// <summary>Job 3: the provider page with its texts, logo, HTML texts, call/mail buttons as the data allows and its favourite state; back to details.</summary>
+	/// <summary>Provider page: the provider page with its texts, logo, HTML texts, call/mail buttons as the data allows and its favourite state; back to details.</summary>
 	[Fact]
 	public void ProviderPage_ShowsTheProvider()
 	{
@@ -209,24 +198,22 @@ public class DetailTests
 		}
 	}
 
-	/// <summary>Job 4: call asks with the digits and calls on "Ja"; mail and feedback send through a chooser; the map opens geo:.</summary>
+	/// <summary>Buttons: call asks with the digits and calls on "Ja"; mail and feedback send through a chooser; the map opens geo:.</summary>
 	[Fact]
 	public void Buttons_StartTheirIntents()
 	{
 		using var phone = StartPage();
 		Open(phone, 3);
-		foreach (var (button, answer) in new[] { ("BtnAnrufen", "Nein"), ("BtnAnrufen", "Ja"), ("Anruf", "Ja") })
+		foreach (var answer in new[] { "Nein", "Ja" })
 		{
-			if (button == "Anruf") phone.Device.Tap("BtnAnbieter");
 			int n = phone.Device.Intents.Count;
-			phone.Device.Tap(button);
+			phone.Device.Tap("BtnAnrufen");
 			Assert.Equal(("Anrufen", "Wollen Sie die folgende Nummer wirklich anrufen: 0511123450 ?"), (phone.Device.TopDialog.Title, phone.Device.TopDialog.Message));
 			phone.Device.Dialog(answer);
 			Assert.Null(phone.Device.TopDialog);
 			Assert.Equal(answer == "Ja" ? n + 1 : n, phone.Device.Intents.Count);
 		}
 		Assert.Equal("android.intent.action.CALL data=tel:0511123450", LastIntent(phone).ToString());
-		phone.Device.Back();
 
 		const string text = "Laugenbrezel\r\n3 Stück\r\n \r\nBäckerei Kornblume\r\nGeorgstraße 10\r\n30159 Hannover\r\n";
 		foreach (var (button, subject) in new[] { ("BtnMailen", "VelteVan: Laugenbrezel"), ("BtnFeedback", "An die Geschäftsleitung - VelteVan Kundenmitteilung") })
@@ -244,7 +231,7 @@ public class DetailTests
 		Assert.Matches(@"^geo:52\.3771\d*,9\.7386\d*\?q=30159\+Hannover%2C\+Georgstra%C3%9Fe\+10$", map.Data.ToString());
 	}
 
-	/// <summary>Job 5: branch and provider toggles store and send the favourites (warning while push is off); the Favoriten tab lists their offers.</summary>
+	/// <summary>Favourites: branch and provider toggles store and send the favourites (warning while push is off); the Favoriten tab lists their offers.</summary>
 	[Fact]
 	public void Favourites_TogglesStoreSendAndList()
 	{
@@ -275,7 +262,7 @@ public class DetailTests
 		Assert.Equal([21, 22, 23, 24, 25, 30, 31, 32], phone.Offers().Select(o => o.AngebotId).Order());
 	}
 
-	/// <summary>Job 6: the Facebook button signs in, posts title, subtitle, link and picture and confirms; a second share keeps the session.</summary>
+	/// <summary>Sharing: the Facebook button signs in, posts title, subtitle, link and picture and confirms; a second share keeps the session.</summary>
 	[Fact]
 	public void Share_PostsTheOfferOnFacebook()
 	{

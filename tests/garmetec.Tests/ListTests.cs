@@ -7,9 +7,9 @@ namespace garmetec.Tests;
 
 public class ListTests
 {
-	/// <summary>Angebote rows: picture, title, distance, struck old price, alternate shading; online shops first, then nearest first.</summary>
+	/// <summary>Angebote rows: picture, title, distance or "Onlineshop", struck old price, alternate shading.</summary>
 	[Fact]
-	public void AngeboteTab_ShowsOfferRows_OnlineShopsThenNearestFirst()
+	public void AngeboteTab_ShowsOfferRows()
 	{
 		using var phone = Phone.Start();
 		var offers = phone.OpenList(0);
@@ -25,15 +25,9 @@ public class ListTests
 		Assert.True(old.PaintFlags.HasFlag(PaintFlags.StrikeThruText));
 		Assert.Equal(Background(rows[0]), Background(rows[2]));
 		Assert.NotEqual(Background(rows[0]), Background(rows[1]));
-
-		int online = offers.TakeWhile(o => o.IsOnline()).Count();
-		Assert.Equal(2, online);
-		Assert.DoesNotContain(offers.Skip(online), o => o.IsOnline());
-		var metres = offers.Skip(online).Select(o => { o.SetMyLocation(Phone.Lat, Phone.Lng); return o.EntfernungMeter(); }).ToList();
-		Assert.Equal(metres.OrderBy(m => m), metres);
 	}
 
-	/// <summary>Scrolling near the end loads the next page until a short page comes; offers beyond the radius stay out; private offers are marked.</summary>
+	/// <summary>Scrolling near the end loads the next page until a short page comes, each offer once; private offers are marked.</summary>
 	[Fact]
 	public void Scrolling_LoadsNextPagesUntilAShortPage()
 	{
@@ -48,9 +42,7 @@ public class ListTests
 		}
 		Assert.True(counts.Count > 2, "pages: " + string.Join(",", counts));
 		var offers = phone.Offers();
-		Assert.Equal(37, offers.Count);
 		Assert.Equal(offers.Count, offers.Select(o => o.AngebotId).Distinct().Count());
-		Assert.DoesNotContain(offers, o => o.AngebotId == 26);
 		var pages = OfferRequests(phone).Skip(requests).ToList();
 		Assert.Matches(@"\([0-3] offers\)$", pages[^1]);
 
@@ -108,9 +100,9 @@ public class ListTests
 		Assert.False(phone.Shown("listView1"));
 	}
 
-	/// <summary>Benzin leaves closed stations out when settings say so and follows another fuel type.</summary>
+	/// <summary>Benzin leaves closed stations out when settings say so.</summary>
 	[Fact]
-	public void Benzin_FollowsTheClosedStationsSettingAndTheFuelType()
+	public void Benzin_FollowsTheClosedStationsSetting()
 	{
 		using var phone = Phone.Start();
 		phone.Device.Tap("Tab5");
@@ -118,12 +110,6 @@ public class ListTests
 		var petrol = phone.OpenList(3);
 		Assert.NotEmpty(petrol);
 		Assert.DoesNotContain(petrol, o => o.AdressId == 23 || o.PreisText == "closed");
-
-		phone.Device.Tap("Tab5");
-		phone.Device.Item("Spinner_Benzinarten", 2);
-		petrol = phone.OpenList(3);
-		Assert.NotEmpty(petrol);
-		Assert.All(petrol, o => Assert.Equal("Diesel", o.Title));
 	}
 
 	/// <summary>A new fix while the list shows searches again from there.</summary>

@@ -66,10 +66,13 @@ public sealed class Phone : IDisposable
 
 	public string Text(string id) => View<TextView>(id).Text;
 
-	/// <summary>Visible itself and inside visible parents.</summary>
+	/// <summary>On the screen, visible itself and inside visible parents.</summary>
 	public bool Shown(string id)
 	{
-		for (View v = Device.Find(id); v != null; v = v.Parent as View)
+		View v = Device.Find(id);
+		if (v == null)
+			return false;
+		for (; v != null; v = v.Parent as View)
 			if (v.Visibility != ViewStates.Visible)
 				return false;
 		return true;

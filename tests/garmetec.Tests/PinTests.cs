@@ -168,6 +168,33 @@ public class PinTests
 		Assert.Contains(phone.Server.Log.Skip(before), l => l.Contains("/app/pindetails/ 1;4;4 "));
 	}
 
+	/// <summary>A picture that can't be loaded: the details show with the error picture and the comments; back returns to the wall.</summary>
+	[Fact]
+	public void PictureFails_DetailsShowTheErrorPicture_BackReturnsToTheWall()
+	{
+		using var phone = Ready(52.379, 9.742); // pin 1 (7 comments) at right/0
+		Wall(phone);
+		var pin = Pins(phone, "pinlist_right")[0];
+		phone.Server.Execute("UPDATE pins SET ID=ID+1000000 WHERE ID=$1", pin.pinID);
+		try
+		{
+			phone.Device.Tap("pinlist_right/0/pinPreviewImageButton");
+			phone.WaitFor(() => phone.App.CurrentState == ActivityState.PinDetails && Comments(phone).Count > 0
+				&& phone.Server.Log.Any(l => l.Contains($"/pins/{pin.pinID}.jpg ") && l.Contains("-> 404")), "the details without their picture");
+			phone.Device.RunQueued();
+		}
+		finally { phone.Server.Execute("UPDATE pins SET ID=ID-1000000 WHERE ID=$1", pin.pinID + 1000000); }
+		var big = Picture(phone.Device.Find("ImageZoom"));
+		Assert.Equal((phone.App.mErrorBitmap.Width, phone.App.mErrorBitmap.Height), (big.Width, big.Height));
+		Assert.True(phone.Shown("ImageZoom") && phone.Shown("listViewComments"));
+		Assert.Equal(pin.description, phone.Text("PinTextView"));
+
+		phone.Device.Back();
+		Assert.Equal(ActivityState.PinListe, phone.App.CurrentState);
+		Assert.True(phone.Shown("pinlist_right"));
+		Assert.False(phone.App.mErrorBitmap.IsRecycled);
+	}
+
 	/// <summary>Writing a comment: text field and send button appear; sending stores it, hides the keyboard and reloads the list with it on top.</summary>
 	[Fact]
 	public void Comment_IsStored_AndTheListReloadsWithItOnTop()
