@@ -20,7 +20,6 @@ namespace Android.App
 		public Content.PM.ConfigChanges ConfigurationChanges { get; set; }
 		public Content.PM.ScreenOrientation ScreenOrientation { get; set; }
 		public string Theme { get; set; }
-		public string Icon { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -105,7 +104,6 @@ namespace Android.App
 	// Runs each started intent on its own worker thread, as an IntentService does.
 	public abstract class IntentService : Service
 	{
-		protected IntentService() { }
 		protected IntentService(string name) { }
 		protected abstract void OnHandleIntent(Intent intent);
 		internal void HandleIntent(Intent intent) => OnHandleIntent(intent);
@@ -113,12 +111,11 @@ namespace Android.App
 
 	public class Dialog : Java.Lang.Object
 	{
-		public Context Context { get; }
 		public bool Showing { get; private set; }
 		internal bool Cancelable = true;
 		public string Title { get; protected set; }
 		public string Message { get; protected set; }
-		public Dialog(Context context) { Device.CheckMainThread("Can't create handler inside thread that has not called Looper.prepare()"); Context = context; }
+		public Dialog(Context context) { Device.CheckMainThread("a dialog can only be made on the main thread"); }
 		public virtual void Show() { if (Showing) return; Showing = true; Device.Current.DialogShown(this); }
 		public virtual void Dismiss() { if (!Showing) return; Showing = false; Device.Current.DialogDismissed(this); }
 		public virtual void Cancel() => Dismiss();
@@ -136,7 +133,6 @@ namespace Android.App
 		internal EventHandler<DialogClickEventArgs> OnPositive, OnNegative, OnItem;
 		internal string[] Items;
 		protected internal AlertDialog(Context context) : base(context) { }
-		public void SetMessage(string message) => Message = message;
 
 		// Presses a button (by text) or picks a list item (by text or index); the dialog closes first.
 		internal void Press(string textOrIndex)

@@ -16,7 +16,6 @@ namespace Android.Content
 		ContentResolver _resolver;
 		public virtual Res.Resources Resources => Res.Resources.System;
 		public ContentResolver ContentResolver => _resolver ??= new ContentResolver();
-		public virtual string PackageName => Device.Current?.PackageName;
 
 		public virtual object GetSystemService(string name)
 		{
@@ -31,7 +30,6 @@ namespace Android.Content
 		}
 
 		public virtual void StartActivity(Intent intent) => Device.Current.StartActivity(intent, -1);
-		public virtual void SendBroadcast(Intent intent) => Device.Current.SendBroadcast(intent);
 		public virtual ComponentName StartService(Intent intent) => Device.Current.StartService(this, intent);
 	}
 
@@ -50,7 +48,7 @@ namespace Android.Content
 		{
 			var s = uri.ToString();
 			if (s.StartsWith("file://")) s = System.Uri.UnescapeDataString(s.Substring(7));
-			else if (!s.StartsWith("/")) throw new Java.IO.FileNotFoundException("No content provider: " + s);
+			else if (!s.StartsWith("/")) throw new Java.IO.FileNotFoundException("no app serves the content at " + s);
 			return File.OpenRead(s);
 		}
 	}
@@ -84,7 +82,6 @@ namespace Android.Content
 		public Intent PutExtra(string key, Net.Uri v) { Extras[key] = v; return this; }
 		public Intent PutExtra(string key, Intent v) { Extras[key] = v; return this; }
 		public string GetStringExtra(string key) => Extras.TryGetValue(key, out var v) ? v as string : null;
-		public string[] GetStringArrayExtra(string key) => Extras.TryGetValue(key, out var v) ? v as string[] : null;
 		public T GetExtra<T>(string key) where T : class => Extras.TryGetValue(key, out var v) ? v as T : null;
 
 		public static Intent CreateChooser(Intent target, string title)

@@ -404,7 +404,7 @@ namespace StandIn
 					var t = typeof(View).Assembly.GetType(ns + name);
 					if (t != null) return t;
 				}
-			throw new InvalidOperationException("Error inflating class " + name);
+			throw new InvalidOperationException("the layout names an unknown view type: " + name);
 		}
 	}
 

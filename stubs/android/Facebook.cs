@@ -19,8 +19,7 @@ namespace Com.Facebook.Android
 			void OnCancel();
 		}
 
-		public Facebook(string appId) { AppId = appId ?? throw new ArgumentException("You must specify your application ID"); }
-		public string AppId { get; }
+		public Facebook(string appId) { if (appId == null) throw new ArgumentException("a Facebook session needs the app's id"); }
 		public string AccessToken { get; set; }
 		/// <summary>Expiry in ms since 1970; 0 means it never expires.</summary>
 		public long AccessExpires { get; set; }
@@ -42,14 +41,10 @@ namespace Com.Facebook.Android
 
 	public class FacebookError : Java.Lang.Throwable
 	{
-		public FacebookError(string message) : base(message) { }
 	}
 
 	public class DialogError : Java.Lang.Throwable
 	{
-		public DialogError(string message, int errorCode, string failingUrl) : base(message) { ErrorCode = errorCode; FailingUrl = failingUrl; }
-		public int ErrorCode { get; }
-		public string FailingUrl { get; }
 	}
 
 	public class AsyncFacebookRunner : Java.Lang.Object
@@ -80,7 +75,7 @@ namespace Com.Facebook.Android
 				response = "{\"id\":\"" + Guid.NewGuid().ToString("N") + "\"}";
 			}
 			else
-				response = "{\"error\":{\"type\":\"OAuthException\",\"message\":\"An active access token must be used to query information about the current user.\"}}";
+				response = "{\"error\":{\"type\":\"OAuthException\",\"message\":\"not signed in: this request needs a valid access token\"}}";
 			new Thread(() => listener.OnComplete(response, state)) { IsBackground = true, Name = "facebook request" }.Start();
 		}
 	}

@@ -14,7 +14,7 @@ namespace Android.Graphics
 		public Bitmap(SKBitmap sk) { _sk = sk ?? throw new ArgumentNullException(nameof(sk)); Width = sk.Width; Height = sk.Height; }
 
 		/// <summary>The pixels; throws once the bitmap is recycled, as Android does on use.</summary>
-		public SKBitmap Native => _sk ?? throw new Java.Lang.IllegalStateException("Can't use a recycled bitmap");
+		public SKBitmap Native => _sk ?? throw new Java.Lang.IllegalStateException("this bitmap has been recycled and cannot be used any more");
 		public int Width { get; }
 		public int Height { get; }
 		public bool IsRecycled => _sk == null;
@@ -27,7 +27,7 @@ namespace Android.Graphics
 		// As on Android, asking for the whole bitmap unchanged hands back the same (immutable) bitmap.
 		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
 		{
-			if (dstWidth <= 0 || dstHeight <= 0) throw new Java.Lang.IllegalArgumentException("width and height must be > 0");
+			if (dstWidth <= 0 || dstHeight <= 0) throw new Java.Lang.IllegalArgumentException("the new width and height must both be at least 1");
 			if (dstWidth == src.Width && dstHeight == src.Height) { _ = src.Native; return src; }
 			var dst = new SKBitmap(new SKImageInfo(dstWidth, dstHeight, src.Native.ColorType, src.Native.AlphaType));
 			src.Native.ScalePixels(dst, filter ? new SKSamplingOptions(SKFilterMode.Linear, SKMipmapMode.Linear) : new SKSamplingOptions(SKFilterMode.Nearest));
@@ -36,10 +36,10 @@ namespace Android.Graphics
 
 		public static Bitmap CreateBitmap(Bitmap src, int x, int y, int width, int height)
 		{
-			if (x < 0 || y < 0) throw new Java.Lang.IllegalArgumentException("x and y must be >= 0");
-			if (width <= 0 || height <= 0) throw new Java.Lang.IllegalArgumentException("width and height must be > 0");
-			if (x + width > src.Width) throw new Java.Lang.IllegalArgumentException("x + width must be <= bitmap.width()");
-			if (y + height > src.Height) throw new Java.Lang.IllegalArgumentException("y + height must be <= bitmap.height()");
+			if (x < 0 || y < 0) throw new Java.Lang.IllegalArgumentException("the area cannot start left of or above the bitmap");
+			if (width <= 0 || height <= 0) throw new Java.Lang.IllegalArgumentException("the area must be at least 1 pixel wide and high");
+			if (x + width > src.Width) throw new Java.Lang.IllegalArgumentException("the area goes past the right edge of the bitmap");
+			if (y + height > src.Height) throw new Java.Lang.IllegalArgumentException("the area goes past the bottom edge of the bitmap");
 			if (x == 0 && y == 0 && width == src.Width && height == src.Height) { _ = src.Native; return src; }
 			var sub = new SKBitmap();
 			if (!src.Native.ExtractSubset(sub, SKRectI.Create(x, y, width, height))) throw new Java.Lang.IllegalArgumentException("bad subset");
@@ -62,7 +62,7 @@ namespace Android.Graphics
 		{
 			byte[] data;
 			try { data = File.ReadAllBytes(pathName); }
-			catch (Exception e) { Util.Log.Error("BitmapFactory", "Unable to decode stream: " + e.Message); return Fail(opts); }
+			catch (Exception e) { Util.Log.Error("BitmapFactory", "cannot read the picture file: " + e.Message); return Fail(opts); }
 			return Decode(data, 0, data.Length, opts);
 		}
 		public static Bitmap DecodeStream(Stream stream) => DecodeStream(stream, null, null);
@@ -74,7 +74,6 @@ namespace Android.Graphics
 			return Decode(ms.GetBuffer(), 0, (int)ms.Length, opts);
 		}
 		public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => Decode(data, offset, length, null);
-		public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts) => Decode(data, offset, length, opts);
 
 		static Bitmap Fail(Options o)
 		{
@@ -110,27 +109,22 @@ namespace Android.Graphics
 		}
 	}
 
+	/// <summary>A canvas that draws nowhere (the stand-in screen is text).</summary>
 	public class Canvas : Java.Lang.Object
 	{
-		readonly SKCanvas _sk;
 		int _saves;
-		/// <summary>A canvas that draws nowhere (the stand-in screen is text).</summary>
-		public Canvas() { }
-		public Canvas(Bitmap bitmap) { _sk = new SKCanvas(bitmap.Native); }
-		public int Save() { _sk?.Save(); return ++_saves; }
+		public int Save() => ++_saves;
 		public void Restore()
 		{
-			if (_saves == 0) throw new Java.Lang.IllegalStateException("Underflow in restore");
-			_saves--; _sk?.Restore();
+			if (_saves == 0) throw new Java.Lang.IllegalStateException("Restore was called more often than Save");
+			_saves--;
 		}
-		public void Translate(float dx, float dy) => _sk?.Translate(dx, dy);
-		public void Scale(float sx, float sy) => _sk?.Scale(sx, sy);
+		public void Translate(float dx, float dy) { }
+		public void Scale(float sx, float sy) { }
 		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint)
 		{
-			if (bitmap.IsRecycled) throw new Java.Lang.RuntimeException("Canvas: trying to use a recycled bitmap " + bitmap);
-			_sk?.DrawBitmap(bitmap.Native, left, top);
+			if (bitmap.IsRecycled) throw new Java.Lang.RuntimeException("cannot draw a bitmap that has been recycled: " + bitmap);
 		}
-		protected override void Dispose(bool disposing) => _sk?.Dispose();
 	}
 
 	public struct Color
@@ -140,8 +134,6 @@ namespace Android.Graphics
 		public static Color Argb(int a, int r, int g, int b) => new Color((a << 24) | ((r & 255) << 16) | ((g & 255) << 8) | (b & 255));
 		public static Color Rgb(int r, int g, int b) => Argb(255, r, g, b);
 		public static Color White => Rgb(255, 255, 255);
-		public static Color Black => Rgb(0, 0, 0);
-		public static Color Transparent => Argb(0, 0, 0, 0);
 		public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
 		public override string ToString() => "#" + ((uint)ToArgb()).ToString("X8");
 	}
@@ -157,7 +149,6 @@ namespace Android.Graphics
 
 	public class Rect : Java.Lang.Object
 	{
-		public int Left, Top, Right, Bottom;
 	}
 }
 

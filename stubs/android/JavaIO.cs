@@ -22,7 +22,6 @@ namespace Java.IO
 
 		public string Path { get; }
 		public string AbsolutePath => System.IO.Path.GetFullPath(Path);
-		public string Name => System.IO.Path.GetFileName(Path);
 		public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
 		public bool Mkdirs()
 		{
@@ -34,7 +33,6 @@ namespace Java.IO
 
 	public class IOException : Java.Lang.Exception
 	{
-		public IOException() { }
 		public IOException(string message) : base(message) { }
 		public IOException(string message, System.Exception inner) : base(message, inner) { }
 	}
@@ -78,7 +76,7 @@ namespace Java.Net
 		public URL(string spec)
 		{
 			if (!System.Uri.TryCreate(spec, UriKind.Absolute, out _uri) || (_uri.Scheme != "http" && _uri.Scheme != "https"))
-				throw new MalformedURLException(spec == null || !spec.Contains(':') ? "no protocol: " + spec : "unknown protocol: " + spec);
+				throw new MalformedURLException(spec == null || !spec.Contains(':') ? "the URL has no scheme (such as http): " + spec : "only http and https URLs can be opened: " + spec);
 		}
 
 		public Stream OpenStream() { var c = OpenConnection(); c.Connect(); return c.InputStream; }
@@ -96,7 +94,7 @@ namespace Java.Net
 			{
 				int code = (int)r.StatusCode;
 				if (code == 404 || code == 410) throw new Java.IO.FileNotFoundException(ToString());
-				if (code >= 400) throw new Java.IO.IOException($"Server returned HTTP response code: {code} for URL: {this}");
+				if (code >= 400) throw new Java.IO.IOException($"the server answered {this} with HTTP status {code}");
 				return r.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
 			}
 		}

@@ -8,7 +8,7 @@ namespace Java.Lang
 		public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
 		protected virtual void Dispose(bool disposing) { }
 		public static implicit operator Object(int value) => new Integer(value);
-		public static implicit operator Object(string value) => value == null ? null : new String(value);
+		public static implicit operator Object(string value) => value == null ? null : new Wrapper(value);
 	}
 
 	// Boxed value; ToString shows the value (SelectedItem, GetItem of host adapters).
@@ -21,15 +21,9 @@ namespace Java.Lang
 		public override int GetHashCode() => Value?.GetHashCode() ?? 0;
 	}
 
-	public sealed class String : Wrapper
-	{
-		public String(string s) : base(s) { }
-	}
-
 	public sealed class Integer : Wrapper, IConvertible
 	{
 		public Integer(int value) : base(value) { }
-		public static implicit operator int(Integer i) => (int)i.Value;
 		TypeCode IConvertible.GetTypeCode() => TypeCode.Int32;
 		IConvertible C => (int)Value;
 		bool IConvertible.ToBoolean(IFormatProvider p) => C.ToBoolean(p);
@@ -60,7 +54,6 @@ namespace Java.Lang
 
 	public class Exception : Throwable
 	{
-		public Exception() { }
 		public Exception(string message) : base(message) { }
 		public Exception(string message, System.Exception inner) : base(message, inner) { }
 	}
@@ -69,6 +62,4 @@ namespace Java.Lang
 	{
 		public RuntimeException(string message) : base(message) { }
 	}
-
-	public interface IRunnable { void Run(); }
 }

@@ -45,8 +45,6 @@ namespace Android.Locations
 		readonly Dictionary<string, Location> _last = new Dictionary<string, Location>();
 		readonly List<(string Provider, ILocationListener Listener)> _listeners = new List<(string, ILocationListener)>();
 
-		public LocationManager() { }
-
 		public bool IsProviderEnabled(string provider) => Array.IndexOf(Providers, provider) >= 0;
 		public IList<string> GetProviders(Criteria criteria, bool enabledOnly) => Providers.ToList();
 
@@ -59,7 +57,7 @@ namespace Android.Locations
 		public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
 		{
 			Check(provider);
-			if (listener == null) throw new Java.Lang.IllegalArgumentException("invalid listener: null");
+			if (listener == null) throw new Java.Lang.IllegalArgumentException("a listener is needed, not null");
 			lock (_lock) if (!_listeners.Contains((provider, listener))) _listeners.Add((provider, listener));
 		}
 
@@ -95,8 +93,8 @@ namespace Android.Locations
 
 		static void Check(string provider)
 		{
-			if (provider == null) throw new Java.Lang.IllegalArgumentException("invalid provider: null");
-			if (Array.IndexOf(Providers, provider) < 0) throw new Java.Lang.IllegalArgumentException("provider \"" + provider + "\" doesn't exist");
+			if (provider == null) throw new Java.Lang.IllegalArgumentException("a provider name is needed, not null");
+			if (Array.IndexOf(Providers, provider) < 0) throw new Java.Lang.IllegalArgumentException("there is no location provider named \"" + provider + "\"");
 		}
 	}
 
@@ -104,8 +102,6 @@ namespace Android.Locations
 	{
 		public string Locality { get; set; }
 		public string SubLocality { get; set; }
-		public double Latitude { get; set; }
-		public double Longitude { get; set; }
 		public override string ToString() => Locality + (SubLocality != null ? " " + SubLocality : "");
 	}
 
@@ -140,8 +136,8 @@ namespace Android.Locations
 
 		public Task<IList<Address>> GetFromLocationAsync(double latitude, double longitude, int maxResults)
 		{
-			if (latitude < -90 || latitude > 90) throw new Java.Lang.IllegalArgumentException("latitude == " + latitude);
-			if (longitude < -180 || longitude > 180) throw new Java.Lang.IllegalArgumentException("longitude == " + longitude);
+			if (latitude < -90 || latitude > 90) throw new Java.Lang.IllegalArgumentException("latitude outside -90..90: " + latitude);
+			if (longitude < -180 || longitude > 180) throw new Java.Lang.IllegalArgumentException("longitude outside -180..180: " + longitude);
 			return Task.Run(() => Lookup(latitude, longitude, maxResults));
 		}
 
@@ -149,7 +145,7 @@ namespace Android.Locations
 			Places
 				.Select(p => (p, d: Km(latitude, longitude, p.Lat, p.Lng)))
 				.Where(x => x.d <= MaxKm).OrderBy(x => x.d).Take(Math.Max(0, maxResults))
-				.Select(x => new Address { Locality = x.p.Town, SubLocality = x.p.District, Latitude = x.p.Lat, Longitude = x.p.Lng })
+				.Select(x => new Address { Locality = x.p.Town, SubLocality = x.p.District })
 				.ToList();
 
 		static double Km(double lat1, double lng1, double lat2, double lng2)

@@ -28,7 +28,6 @@ namespace Android.Net
 				return i > 0 && _s.IndexOfAny(new[] { '/', '?', '#' }, 0, i) < 0 ? i : -1;
 			}
 		}
-		public string Scheme => SchemeEnd > 0 ? _s.Substring(0, SchemeEnd) : null;
 		bool IsOpaque => SchemeEnd > 0 && !_s.Substring(SchemeEnd + 1).StartsWith("/");
 		public string Path
 		{
@@ -51,14 +50,12 @@ namespace Android.Net
 
 	public class NetworkInfo : Java.Lang.Object
 	{
-		internal NetworkInfo(ConnectivityType type, bool up) { Type = type; IsAvailable = up; }
-		public ConnectivityType Type { get; }
+		internal NetworkInfo(bool up) { IsAvailable = up; }
 		public bool IsAvailable { get; }
 	}
 
 	public class ConnectivityManager : Java.Lang.Object
 	{
-		public ConnectivityManager() { }
-		public NetworkInfo GetNetworkInfo(ConnectivityType networkType) => new NetworkInfo(networkType, networkType == ConnectivityType.Wifi);
+		public NetworkInfo GetNetworkInfo(ConnectivityType networkType) => new NetworkInfo(networkType == ConnectivityType.Wifi);
 	}
 }

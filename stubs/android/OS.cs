@@ -9,25 +9,21 @@ namespace Android.OS
 	public class Bundle : Java.Lang.Object
 	{
 		readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-		public Bundle() { }
 		public void PutString(string key, string value) => _values[key] = value;
-		public string GetString(string key) => _values.TryGetValue(key, out var v) ? v as string : null;
 		public ICollection<string> KeySet() => _values.Keys;
 		public object Get(string key) => _values.TryGetValue(key, out var v) ? v : null;
 	}
 
 	public class Message : Java.Lang.Object
 	{
-		public int What { get; set; }
 	}
 
 	// Every handler runs on the device's main thread (its only looper).
 	public class Handler : Java.Lang.Object
 	{
-		public Handler() { Device.CheckMainThread("Can't create handler inside thread that has not called Looper.prepare()"); }
+		public Handler() { Device.CheckMainThread("a handler can only be made on the main thread"); }
 		public virtual void HandleMessage(Message msg) { }
-		public Message ObtainMessage(int what) => new Message { What = what };
-		public bool SendMessage(Message msg) => SendMessageDelayed(msg, 0);
+		public Message ObtainMessage(int what) => new Message();
 		public bool SendMessageDelayed(Message msg, long delayMillis)
 		{
 			Device.Current.Post(() => HandleMessage(msg), (int)Math.Max(0, delayMillis));

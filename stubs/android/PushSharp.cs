@@ -25,12 +25,12 @@ namespace PushSharp.Client
 		{
 			bool found = context.GetType().Assembly.GetTypes().Any(t => !t.IsAbstract && t.BaseType != null && t.BaseType.IsGenericType
 				&& t.BaseType.GetGenericTypeDefinition() == typeof(PushHandlerBroadcastReceiverBase<>));
-			if (!found) throw new Java.Lang.IllegalStateException("No receiver for action " + RegistrationAction);
+			if (!found) throw new Java.Lang.IllegalStateException("the app has no receiver for the broadcast " + RegistrationAction);
 		}
 
 		public static void Register(Context context, params string[] senderIds)
 		{
-			if (senderIds == null || senderIds.Length == 0) throw new Java.Lang.IllegalArgumentException("No senderIds");
+			if (senderIds == null || senderIds.Length == 0) throw new Java.Lang.IllegalArgumentException("at least one sender id is needed");
 			Device.Current.Record("push register " + Device.Current.PackageName + " " + string.Join(",", senderIds));
 			var answer = Answer();
 			if (Device.Current.PushRegistrationFails) answer.PutExtra("error", "SERVICE_NOT_AVAILABLE");

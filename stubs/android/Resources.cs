@@ -26,8 +26,6 @@ namespace Android.Content.Res
 		internal Resources(Assembly app)
 		{
 			DisplayMetrics.Density = StandIn.Device.Current?.Density ?? 2f;
-			DisplayMetrics.WidthPixels = StandIn.Device.Current?.DisplayWidth ?? 720;
-			DisplayMetrics.HeightPixels = StandIn.Device.Current?.DisplayHeight ?? 1280;
 			if (app == null) return;
 			BaseDir = Path.GetDirectoryName(app.Location);
 			var attr = app.GetCustomAttribute<Runtime.ResourceDesignerAttribute>()
@@ -59,7 +57,7 @@ namespace Android.Content.Res
 		/// <summary>File of drawable resource <paramref name="id"/>; throws NotFoundException if the id or file is missing.</summary>
 		public string DrawablePath(int id)
 		{
-			var name = Name("Drawable", id) ?? throw new NotFoundException("Drawable resource ID #0x" + id.ToString("x"));
+			var name = Name("Drawable", id) ?? throw new NotFoundException("no drawable has the id 0x" + id.ToString("x"));
 			return DrawablePath(name);
 		}
 
@@ -75,7 +73,7 @@ namespace Android.Content.Res
 
 		internal string LayoutPath(int id)
 		{
-			var name = Name("Layout", id) ?? throw new NotFoundException("Layout resource ID #0x" + id.ToString("x"));
+			var name = Name("Layout", id) ?? throw new NotFoundException("no layout has the id 0x" + id.ToString("x"));
 			var p = Path.Combine(BaseDir ?? ".", "Resources", "layout", name + ".axml");
 			if (!File.Exists(p)) throw new NotFoundException("layout file missing: Resources/layout/" + name + ".axml");
 			return p;
@@ -88,8 +86,6 @@ namespace Android.Util
 	public class DisplayMetrics : Java.Lang.Object
 	{
 		public float Density { get; set; }
-		public int WidthPixels { get; set; }
-		public int HeightPixels { get; set; }
 	}
 }
 

@@ -7,7 +7,6 @@ namespace Android.Text
 {
 	public class TextPaint : Graphics.Paint
 	{
-		public TextPaint() { TextSize = 28; }
 	}
 
 	public abstract class Layout : Java.Lang.Object
@@ -23,7 +22,7 @@ namespace Android.Text
 
 		public StaticLayout(string source, TextPaint paint, int width, Alignment align, float spacingMult, float spacingAdd, bool includePad)
 		{
-			if (width < 0) throw new ArgumentException("Layout: " + width + " < 0");
+			if (width < 0) throw new ArgumentException("the width to break text into cannot be negative: " + width);
 			int max = Math.Max(1, (int)(width / (paint.TextSize * 0.5f)));
 			foreach (var para in (source ?? "").Split('\n'))
 			{

@@ -87,7 +87,7 @@ namespace Android.Views
 			get { for (var v = this; v != null; v = v.Parent) if (v.AttachedRoot) return true; return false; }
 		}
 		internal static void CheckThread() =>
-			Device.CheckMainThread("Only the original thread that created a view hierarchy can touch its views.");
+			Device.CheckMainThread("views on the screen can only be changed on the main thread");
 
 		// Laid out: no ancestor gone and attached to the activity's content (invisible views are laid out).
 		internal bool IsLaidOut
@@ -202,9 +202,7 @@ namespace Android.Views
 		internal virtual string ScreenState() => Clickable && this is not ViewGroup ? "" : null;
 	}
 
-	public interface IViewParent { }
-
-	public class ViewGroup : View, IViewParent
+	public class ViewGroup : View
 	{
 		public class LayoutParams : Java.Lang.Object
 		{
@@ -221,14 +219,13 @@ namespace Android.Views
 		public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
 
 		public virtual void AddView(View child) => AddView(child, -1);
-		public virtual void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, -1); }
 		public virtual void AddView(View child, int index)
 		{
-			if (child == null) throw new Java.Lang.IllegalArgumentException("Cannot add a null child view to a ViewGroup");
+			if (child == null) throw new Java.Lang.IllegalArgumentException("the view to add is null");
 			if (child.Parent != null || child.AttachedRoot)
-				throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
+				throw new Java.Lang.IllegalStateException("this view is already inside a view group; take it out of that one first");
 			if (index < -1 || index > _children.Count)
-				throw new Java.Lang.IndexOutOfBoundsException($"index={index} count={_children.Count}");
+				throw new Java.Lang.IndexOutOfBoundsException($"cannot insert at {index}: the group has {_children.Count} views");
 			child.LayoutParameters ??= DefaultLayoutParams();
 			if (index < 0) _children.Add(child); else _children.Insert(index, child);
 			child.Parent = this;
@@ -368,7 +365,7 @@ namespace Android.Views
 		public float GetY(int pointerIndex) => _y[Check(pointerIndex)];
 		public int GetPointerId(int pointerIndex) => _ids[Check(pointerIndex)];
 		public int FindPointerIndex(int pointerId) => Array.IndexOf(_ids, pointerId);
-		int Check(int i) => i >= 0 && i < _ids.Length ? i : throw new Java.Lang.IllegalArgumentException("pointerIndex out of range");
+		int Check(int i) => i >= 0 && i < _ids.Length ? i : throw new Java.Lang.IllegalArgumentException("there is no pointer at index " + i);
 	}
 
 	// Scale gestures need two pointers; the device's input has one, so scaling never starts.
@@ -399,7 +396,6 @@ namespace Android.Views
 	public class Display : Java.Lang.Object
 	{
 		public int Width => Device.Current?.DisplayWidth ?? 720;
-		public int Height => Device.Current?.DisplayHeight ?? 1280;
 	}
 
 	public interface IWindowManager { Display DefaultDisplay { get; } }

@@ -27,8 +27,7 @@ namespace Android.Widget
 	public class ScrollView : FrameLayout
 	{
 		public ScrollView(Context context) : base(context) { }
-		public int ScrollY { get; private set; }
-		public void ScrollTo(int x, int y) => ScrollY = Math.Max(0, y);
+		public void ScrollTo(int x, int y) { } // the stand-in screen shows the whole content, unscrolled
 		internal override (int w, int h) OnMeasureContent(int ws, int hs) => MeasureChildren(ws, Spec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified), null);
 	}
 
@@ -43,7 +42,6 @@ namespace Android.Widget
 		public PaintFlags PaintFlags { get => Paint.Flags; set => Paint.Flags = value; }
 		public float TextSize { get => Paint.TextSize; set => Paint.TextSize = value; }
 		public int LineHeight => (int)Math.Round(TextSize * 1.17f);
-		public int LineCount => LinesFor(MeasuredWidth > 0 ? MeasuredWidth : Device.Current?.DisplayWidth ?? 720);
 
 		int LinesFor(int width) => Math.Max(1, new global::Android.Text.StaticLayout(_text, Paint, Math.Max(0, width), global::Android.Text.Layout.Alignment.AlignNormal, 1f, 0f, false).LineCount);
 		internal override (int w, int h) OnMeasureContent(int ws, int hs)
@@ -140,7 +138,7 @@ namespace Android.Widget
 	public class Toast : Java.Lang.Object
 	{
 		readonly string _text;
-		Toast(string text) { Device.CheckMainThread("Can't create handler inside thread that has not called Looper.prepare()"); _text = text; }
+		Toast(string text) { Device.CheckMainThread("a toast can only be made on the main thread"); _text = text; }
 		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
 		public void Show() => Device.Current.Toast(_text);
 	}
@@ -155,7 +153,6 @@ namespace Android.Widget
 		public abstract Java.Lang.Object GetItem(int position);
 		public abstract long GetItemId(int position);
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
-		public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
 		public virtual void NotifyDataSetChanged() { foreach (var o in _observers.ToList()) o.DataChanged(); }
 		internal void Observe(AdapterView v) { if (!_observers.Contains(v)) _observers.Add(v); }
 		internal void Unobserve(AdapterView v) => _observers.Remove(v);
@@ -165,15 +162,12 @@ namespace Android.Widget
 	{
 		readonly Context ArrayContext;
 		readonly int _resource;
-		int _dropDown;
-		protected ArrayAdapter(Context context, int resource) { ArrayContext = context; _resource = _dropDown = resource; }
-		public Context Context => ArrayContext;
-		public void SetDropDownViewResource(int resource) => _dropDown = resource;
+		protected ArrayAdapter(Context context, int resource) { ArrayContext = context; _resource = resource; }
+		public void SetDropDownViewResource(int resource) { } // the stand-in never opens a drop-down list
 		internal abstract object ItemAt(int position);
 		public override Java.Lang.Object GetItem(int position) => ItemAt(position) is var o && o is Java.Lang.Object j ? j : o == null ? null : new Java.Lang.Wrapper(o);
 		public override long GetItemId(int position) => position;
 		public override View GetView(int position, View convertView, ViewGroup parent) => Row(_resource, position, convertView, parent);
-		public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Row(_dropDown, position, convertView, parent);
 
 		// A text row: the host's simple item layouts are one TextView; an app layout must be a TextView.
 		View Row(int resource, int position, View convertView, ViewGroup parent)
@@ -181,7 +175,7 @@ namespace Android.Widget
 			var v = convertView ?? (resource == Android.Resource.Layout.SimpleSpinnerItem || resource == Android.Resource.Layout.SimpleSpinnerDropDownItem
 				|| resource == Android.Resource.Layout.SimpleListItem1 ? new TextView(ArrayContext)
 				: new LayoutInflater(ArrayContext).Inflate(resource, parent, false));
-			var tv = v as TextView ?? throw new Java.Lang.IllegalStateException("ArrayAdapter requires the resource ID to be a TextView");
+			var tv = v as TextView ?? throw new Java.Lang.IllegalStateException("an ArrayAdapter's row layout must be a single TextView");
 			tv.Text = ItemAt(position)?.ToString() ?? "";
 			return v;
 		}
@@ -239,8 +233,8 @@ namespace Android.Widget
 		internal virtual int HeaderCount => 0;
 		public virtual int Count => HeaderCount + (_adapter?.Count ?? 0);
 
-		public override void AddView(View child, int index) => throw new NotSupportedException("addView(View) is not supported in AdapterView");
-		public override void RemoveView(View child) => throw new NotSupportedException("removeView(View) is not supported in AdapterView");
+		public override void AddView(View child, int index) => throw new NotSupportedException("an adapter view takes its rows from its adapter; views cannot be added to it");
+		public override void RemoveView(View child) => throw new NotSupportedException("an adapter view takes its rows from its adapter; views cannot be removed from it");
 
 		internal virtual void DataChanged() => RequestLayoutPass();
 
@@ -267,7 +261,7 @@ namespace Android.Widget
 			if (pos < 0 || pos >= Count) throw new ArgumentOutOfRangeException(nameof(pos), $"position {pos} is not in 0..{Count - 1}");
 			_rows.TryGetValue(pos, out var old);
 			var v = _adapter.GetView(pos - HeaderCount, old, this) ?? throw new InvalidOperationException("GetView returned null");
-			if (v.Parent != null && v.Parent != this) throw new Java.Lang.IllegalStateException("The specified child already has a parent.");
+			if (v.Parent != null && v.Parent != this) throw new Java.Lang.IllegalStateException("this view is already inside a view group");
 			_rows[pos] = v;
 			v.Parent = this;
 			return v;
@@ -359,10 +353,9 @@ namespace Android.Widget
 		readonly List<View> _headers = new List<View>();
 		public ListView(Context context) : base(context) { }
 		internal override int HeaderCount => _headers.Count;
-		public int HeaderViewsCount => _headers.Count;
 		public void AddHeaderView(View v)
 		{
-			if (v.Parent != null) throw new Java.Lang.IllegalStateException("The specified child already has a parent.");
+			if (v.Parent != null) throw new Java.Lang.IllegalStateException("this view is already inside a view group");
 			_headers.Add(v);
 			v.Parent = this;
 			if (Adapter != null) RequestLayoutPass();
@@ -383,7 +376,6 @@ namespace Android.Widget
 		protected AbsSpinner(Context context) : base(context) { }
 		public int SelectedItemPosition => _selected;
 		public Java.Lang.Object SelectedItem => _selected >= 0 && _selected < Count ? Adapter.GetItem(_selected) : null;
-		public View SelectedView => _selected >= 0 && _selected < Count ? RowView(_selected) : null;
 		internal override void AdapterChanged() { _selected = Count > 0 ? 0 : -1; _reported = int.MinValue; }
 		internal override void DataChanged()
 		{
@@ -438,7 +430,6 @@ namespace Android.Webkit
 		public WebView(Context context) : base(context) { }
 		public string Data { get; private set; }
 		bool _cleared;
-		public void LoadData(string data, string mimeType, string encoding) => LoadDataWithBaseURL(null, data, mimeType, encoding, null);
 		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
 		{
 			Data = data; _cleared = false; Invalidate();
