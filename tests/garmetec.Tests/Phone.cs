@@ -67,16 +67,7 @@ public sealed class Phone : IDisposable
 	public string Text(string id) => View<TextView>(id).Text;
 
 	/// <summary>On the screen, visible itself and inside visible parents.</summary>
-	public bool Shown(string id)
-	{
-		View v = Device.Find(id);
-		if (v == null)
-			return false;
-		for (; v != null; v = v.Parent as View)
-			if (v.Visibility != ViewStates.Visible)
-				return false;
-		return true;
-	}
+	public bool Shown(string id) => Device.Find(id)?.IsShown == true;
 
 	public ArrayAdapter<T> Adapter<T>(string list) => (ArrayAdapter<T>)View<AdapterView>(list).Adapter;
 
