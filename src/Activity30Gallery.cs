@@ -25,6 +25,8 @@ namespace garmetec
 			List<string> lUrls = new List<string>();
 			lUrls.Add(Preview.ImageUrl);
 			lUrls.AddRange(Preview.Data.ImgUrls);
+			if (mGallery.Adapter != null)
+				mGallery.Adapter.Dispose();
 			mGallery.Adapter = new Gallery_Adapter(this, string.Join("|", lUrls), WindowManager.DefaultDisplay.Width);
 			mGallery.SetSelection(aIndex);
 			SetState(ActivityState.Gallery);

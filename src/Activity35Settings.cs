@@ -46,8 +46,9 @@ namespace garmetec
             mSettings = FindViewById<Compatibility.LinearLayout>(Resource.Id.Settings);
 
             mUmkreisSlider = FindViewById<Compatibility.SeekBar>(Resource.Id.Settings_Umkreis_Slider);
-            // Touch rather than a change listener: the index is stored on Down and Move only, and
-            // returning false leaves the slider free to handle the touch itself.
+            // Touch rather than a change listener: the index is stored on Down, Move and Up (each
+            // event reaches the slider after the listener), and returning false leaves the slider
+            // free to handle the touch itself.
             mUmkreisSlider.SetOnTouchListener(this);
             mUmkreisText = FindViewById<Compatibility.MyTextView>(Resource.Id.Settings_Umkreis_Text);
 
@@ -157,7 +158,7 @@ namespace garmetec
 
         public bool OnTouch(View aView, MotionEvent aEvent)
         {
-            if (aEvent.Action == MotionEventActions.Down || aEvent.Action == MotionEventActions.Move)
+            if (aEvent.Action == MotionEventActions.Down || aEvent.Action == MotionEventActions.Move || aEvent.Action == MotionEventActions.Up)
             {
                 SettingsUmkreisIndex = mUmkreisSlider.Progress;
                 SetUmkreisText();

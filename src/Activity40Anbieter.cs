@@ -85,7 +85,7 @@ namespace garmetec
             mAnbieterInfoBtnFavorit.Click += (o, e) => { BtnFavoritClick(mAnbieterInfoBtnFavorit); };
 
             // Street, town, distance and logo all open the web shop; callOnlineShop builds its
-            // address from AnbieterStrasse.
+            // address from AnbieterStrasse, where an online shop keeps its web address.
             mAnbieterInfoStrasse.Click += callOnlineShop;
             mAnbieterInfoOrt.Click += callOnlineShop;
             mAnbieterInfoEntfernung.Click += callOnlineShop;
@@ -188,8 +188,8 @@ namespace garmetec
             }
 
 
-            string url = Preview.Data.AnbieterStrasse.ToLower();
-            if (!url.StartsWith("http://") && !url.StartsWith("https://"))
+            string url = Preview.Data.AnbieterStrasse;
+            if (!url.ToLower().StartsWith("http://") && !url.ToLower().StartsWith("https://"))
             {
                 url = "http://" + url;
             }

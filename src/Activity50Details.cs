@@ -123,6 +123,8 @@ namespace garmetec
             mAngeboteText.SetHtmlData(Preview.Data.Text, "<?xml version=\"1.0\" encoding=\"UTF-8\" ?><html>\r\n<head><meta http-equiv=\"content-Type\" content=\"text/html; charset=utf-8\"/>" +
                     "\r\n<style>html, body {{font-family: Arial,Verdana, sans-serif; font-size: 8pt; color: #343535;background-color: #F2F2F2}}>" +
                     "\r\n</style></head><body>{0}</html> ");
+            // A second pending message finds the text already added.
+            mDetailAngebot.RemoveView(mAngeboteText);
             mDetailAngebot.AddView(mAngeboteText, 3);
         }
 

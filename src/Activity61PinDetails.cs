@@ -152,35 +152,38 @@ namespace garmetec
 
         private void SendComment()
         {
-
-            try
+            // Kommentar abschicken, im Hintergrund, damit die Oberflaeche nicht wartet
+            string url = RequestEncode("http://www.pinwall-service.example/app/savecomment/", 
+                String.Format("{0};{1};{2}", PinData.pinID, mAddCommentTextEdit.Text, DateTime.Now.ToString()));
+            new System.Threading.Thread(() =>
             {
-                // Kommentar abschicken
-                string url = RequestEncode("http://www.pinwall-service.example/app/savecomment/", 
-                    String.Format("{0};{1};{2}", PinData.pinID, mAddCommentTextEdit.Text, DateTime.Now.ToString()));
-                WebClient client = new WebClient();
-                string content = client.DownloadString(url);
-                if (Convert.ToBoolean(content))
+                try
                 {
-                    // erfolgreich, Liste erneuern.
-                    mPinCommentListAdapter.NotifyDataSetChanged();
+                    using var client = new WebClient();
+                    string content = client.DownloadString(url);
+                    if (Convert.ToBoolean(content))
+                    {
+                        // erfolgreich, Liste erneuern.
+                        RunOnUiThread(() => mPinCommentListAdapter.NotifyDataSetChanged());
+                    }
+                    else
+                    {
+                        RunOnUiThread(() => Toast.MakeText(this, "Fehler beim Speichern", ToastLength.Short).Show());
+                    }
                 }
-                else
+                catch (Exception e)
                 {
-                    Toast.MakeText(this, "Fehler beim Speichern", ToastLength.Short).Show();
+                    Compatibility.Log("SaveComment", e.Message);
+                    RunOnUiThread(() => Toast.MakeText(this, "Fehler beim Speichern", ToastLength.Short).Show());
                 }
-            }
-            catch (Exception e)
-            {
-                Compatibility.Log("SaveComment", e.Message);
-            }
+                RunOnUiThread(StartSearchComments);
+            }).Start();
 
             Compatibility.Show(mAddCommentText);
             Compatibility.Show(mAddComment);
             Compatibility.Hide(mAddCommentTextEdit);
             Compatibility.Hide(mSendComment);
             imm.HideSoftInputFromWindow(mAddCommentTextEdit.WindowToken, 0);
-            StartSearchComments();
         }
 
         private String RequestEncode(string aUrl, string aArgs)
@@ -208,6 +211,8 @@ namespace garmetec
             SetState(ActivityState.Loading);
             mImageThread = new PinImage_Thread(this, PinData.imgURL, this.Window.WindowManager.DefaultDisplay.Width);
             mImageThread.Start();
+            if (mCommentPreviewThread != null)
+                mCommentPreviewThread.Stop(false);
             mCommentPreviewThread = new Comments_DataThread(this, PinData);
             mAllCommentsLoaded = false;
             mCommentPreviewThread.Start();
@@ -218,6 +223,8 @@ namespace garmetec
 
         public void StartSearchComments()
         {
+            if (mCommentPreviewThread != null)
+                mCommentPreviewThread.Stop(false);
             mCommentPreviewThread = new Comments_DataThread(this, PinData);
             mAllCommentsLoaded = false;
             mCommentPreviewThread.Start();
@@ -236,7 +243,7 @@ namespace garmetec
             mBigPinImage.LayoutParameters.Width = Convert.ToInt32(PinData.myImageBig.Width);
             mBigPinImage.SetImageBitmap(PinData.myImageBig.Graphic);
 
-            if (mCommentPreviewThread.IsSleeping)
+            if (mCommentPreviewThread.IsSleeping && CurrentState == ActivityState.Loading)
             {
                 SetState(ActivityState.PinDetails);
             }
@@ -261,9 +268,9 @@ namespace garmetec
 
                     if (NeueKommentare.Count() < 4) mAllCommentsLoaded = true;
                 }
+                SetState(ActivityState.PinDetails);
             }
             mPinCommentListAdapter.NotifyDataSetChanged();
-            SetState(ActivityState.PinDetails);
         }
 
         public override void SetState(ActivityState aState)

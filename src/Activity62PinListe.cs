@@ -108,7 +108,7 @@ namespace garmetec
             try
             {
                 string aUrl = RequestEncode("http://www.app-backend.example/app/saverating/",String.Format("{0};{1}", makeChanges.pinID, liked));
-                WebClient wc = new WebClient();
+                using var wc = new WebClient();
                 string newData = wc.DownloadString(aUrl);
                 if (Convert.ToBoolean(newData))
                 {
@@ -131,6 +131,7 @@ namespace garmetec
             catch (Exception e)
             {
                 Compatibility.Log("SaveRating", e.Message);
+                Toast.MakeText(this, "Fehler beim Speichern", ToastLength.Long).Show();
             }
             
         }

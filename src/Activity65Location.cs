@@ -68,6 +68,25 @@ namespace garmetec
             base.OnPause();
         }
 
+        protected override void OnDestroy()
+        {
+            StopLocationUpdates();
+            base.OnDestroy();
+        }
+
+        //Listener der vorigen Abfrage beenden
+        private void StopLocationUpdates()
+        {
+            if (mListenerGPS != null)
+            {
+                mListenerGPS.StopUpdates();
+            }
+            if (mListenerNET != null)
+            {
+                mListenerNET.StopUpdates();
+            }
+        }
+
         //Hochkommas in Abfragewerten maskieren
         protected static string EscapeSql(string value)
         {
@@ -202,6 +221,7 @@ namespace garmetec
                 StartSearchPins(lat, lng);
             }
             mHasLocation = false;
+            StopLocationUpdates();
 
             if (mHasGPS)
             {

@@ -62,7 +62,7 @@ public class Activity70Kategorien : Activity65Location
         protected void OnKategorieListItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             
-            Kategorie aktuelleKat = mAdapter.GetItem(e.Position-1); //Kopf hat Position 0
+            Kategorie aktuelleKat = mAdapter.GetItem(e.Position - mKategorienListe.HeaderViewsCount); //Kopf (falls vorhanden) hat Position 0
             
             string query = string.Format("(angebote_seiten.KategorieID={0} and Art='{1}')",aktuelleKat.ID,EscapeSql(aktuelleKat.Typ));
             StartAngeboteSuche(query);

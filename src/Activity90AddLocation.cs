@@ -64,11 +64,15 @@ namespace garmetec
 				return;
 			}
 			Geocoder geocoder = new Geocoder(this);
-			// Up to 10 addresses are requested but only the first is used; an empty list gives a
-			// null address and lands in the "Nicht gefunden" branch.
-			IList<Address> addressList = await geocoder.GetFromLocationAsync(_currentLocation.Latitude, _currentLocation.Longitude, 10);
+			// Up to 10 addresses are requested but only the first is used; an empty list or a
+			// failing geocoder gives a null address and lands in the "Nicht gefunden" branch.
+			IList<Address> addressList = null;
+			try {
+				addressList = await geocoder.GetFromLocationAsync(_currentLocation.Latitude, _currentLocation.Longitude, 10);
+			} catch (Exception) {
+			}
 
-			Address address = addressList.FirstOrDefault();
+			Address address = addressList?.FirstOrDefault();
 
 			if (address != null) {
 				mSearchLocationText.Text = address.Locality;

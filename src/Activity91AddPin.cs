@@ -56,9 +56,11 @@ namespace garmetec
 
 
 			// Recycles any bitmap the image view already holds from the layout so its pixel memory
-			// is freed before a new picture is set.
+			// is freed before a new picture is set; the view lets go of it first.
 			if ((mAddPinImage.Drawable as BitmapDrawable) != null && (mAddPinImage.Drawable as BitmapDrawable).Bitmap != null) {
-				(mAddPinImage.Drawable as BitmapDrawable).Bitmap.Recycle();
+				Bitmap lPlaceholder = (mAddPinImage.Drawable as BitmapDrawable).Bitmap;
+				mAddPinImage.SetImageDrawable(null);
+				lPlaceholder.Recycle();
 			}
 			imm = (Android.Views.InputMethods.InputMethodManager)GetSystemService(Android.Content.Context.InputMethodService);
 		}
@@ -77,8 +79,8 @@ namespace garmetec
 		public void Finished(bool result, string errorMessage) {
 			mAddPinTitle.Text = "";
 			mAddPinDescription.Text = "";
-			View view = this.CurrentFocus;
-			// CurrentFocus can be null when no view has focus, in which case this line throws.
+			// Without a focused view the title field gives the window's token.
+			View view = this.CurrentFocus ?? mAddPinTitle;
 			imm.HideSoftInputFromWindow ( view.WindowToken,  0);
 			SetState (ActivityState.Maske);
 			PinData.Dispose ();
@@ -197,7 +199,8 @@ namespace garmetec
 		public static Bitmap DecodeUri (Context c, Android.Net.Uri uri, int width) {
 			BitmapFactory.Options options = new BitmapFactory.Options ();
 			options.InJustDecodeBounds = true;
-			BitmapFactory.DecodeStream (c.ContentResolver.OpenInputStream(uri), null, options);
+			using (System.IO.Stream lStream = c.ContentResolver.OpenInputStream(uri))
+				BitmapFactory.DecodeStream (lStream, null, options);
 
 			int height = options.OutHeight;
 			int _width = options.OutWidth;
@@ -211,7 +214,8 @@ namespace garmetec
 
 			options.InJustDecodeBounds = false;
 
-			return BitmapFactory.DecodeStream (c.ContentResolver.OpenInputStream (uri), null, options);
+			using (System.IO.Stream lStream = c.ContentResolver.OpenInputStream (uri))
+				return BitmapFactory.DecodeStream (lStream, null, options);
 		}
 
 		public static Bitmap LoadAndResizeBitmap(string fileName, int width) {

@@ -100,10 +100,10 @@ namespace garmetec
 			}
 			Kategorie kategorie = this.GetItem(position);
 			viewHolder.KategorieText.Text = kategorie.Bezeichnung;
-			// Rows are reused, so a row hidden here stays hidden for later categories that have an
-			// image; the true branch never shows it again.
+			// Rows are reused, so the true branch shows the image again in a row hidden before.
 			if (MyParams.HasKategorieImage && kategorie.Image != null) {
 				viewHolder.KategorieBild.SetImageBitmap(kategorie.Image.Graphic);
+				Compatibility.Show (viewHolder.KategorieBild);
 			} else {
 				Compatibility.Hide (viewHolder.KategorieBild);
 			}

@@ -53,6 +53,9 @@ namespace garmetec
 					lImg.Dispose();
 				}
 			}
+			if (mAnbieterLogo != null) {
+				mAnbieterLogo.Dispose();
+			}
 		}
 		
 		public Boolean Decode(MyWebRequestData lData, int aImgWidth, int aImgHeight)

@@ -22,7 +22,7 @@ namespace garmetec
 
 		private String RequestBuildArguments()
 		{
-			return String.Format("V3;{0};{1};{2};{3};{4};{5};{6};{7:0.00000000};{8:0.00000000}", 
+			return String.Format(System.Globalization.CultureInfo.InvariantCulture, "V3;{0};{1};{2};{3};{4};{5};{6};{7:0.00000000};{8:0.00000000}", 
 			                     6,
 			                     mPreview.AngebotId,
 			                     mPreview.AdressId,

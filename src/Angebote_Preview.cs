@@ -32,8 +32,8 @@ namespace garmetec
 
 		public double EntfernungMeter()
 		{
-			return 6378137 * Math.Acos(Math.Sin(mLat * Math.PI / 180.0) * Math.Sin(mMyLat * Math.PI / 180.0)
-				+ Math.Cos(mLat * Math.PI / 180.0) * Math.Cos(mMyLat * Math.PI / 180.0) * Math.Cos((mMyLng - mLng) * Math.PI / 180.0));
+			return 6378137 * Math.Acos(Math.Min(1.0, Math.Sin(mLat * Math.PI / 180.0) * Math.Sin(mMyLat * Math.PI / 180.0)
+				+ Math.Cos(mLat * Math.PI / 180.0) * Math.Cos(mMyLat * Math.PI / 180.0) * Math.Cos((mMyLng - mLng) * Math.PI / 180.0)));
 		}
 
 		public bool IsOnline()
@@ -53,7 +53,7 @@ namespace garmetec
 				try {
 
 					string url = RequestEncode(@"http://www.offers-app.example/app/IsPetrolStationOpen/", this.mAdressId.ToString());
-					var webClient2 = new WebClient();
+					using var webClient2 = new WebClient();
             		string isOpen = webClient2.DownloadString(url);
             		return Convert.ToBoolean(isOpen);
 				} catch (Exception ex) {
@@ -132,12 +132,12 @@ namespace garmetec
 				{
 					return false;
 				}
-				mLat = (float)Lat / 1000000000.0;
+				mLat = Lat / 1000000000.0;
 				Int64 Lng;
 				if (!lData.GetLong(5, out Lng)) {
 					return false;
 				}
-				mLng = (float)Lng / 1000000000.0;
+				mLng = Lng / 1000000000.0;
 			}
 			if (!lData.GetString(out mTitle)) {
 				return false;

@@ -16,7 +16,7 @@ namespace garmetec
 		private int mImgHeight;
 		private String mQueryParams;
 		private int mPosition;
-		private volatile Queue<int> Jobs = new Queue<int>();
+		private System.Collections.Concurrent.ConcurrentQueue<int> Jobs = new System.Collections.Concurrent.ConcurrentQueue<int>();
 		public const int JOB_FIRST = 2 * Angebote_Preview.ANGEBOTE_PRO_SEITE;
 		public const int JOB_NEXT = Angebote_Preview.ANGEBOTE_PRO_SEITE;
 
@@ -46,7 +46,7 @@ namespace garmetec
 
 		private String RequestBuildArguments(int aAnzahl)
 		{
-			return String.Format("V4;{0};{1};{2};{3:0.00000000};{4:0.00000000};{5:0.00};{6};{7};{8};{9}", 
+			return String.Format(System.Globalization.CultureInfo.InvariantCulture, "V4;{0};{1};{2};{3:0.00000000};{4:0.00000000};{5:0.00};{6};{7};{8};{9}", 
 			                     6, mPosition, aAnzahl, 
 			                     mLat, mLng, 
 			                     mMaxDist, mImgWidth, mImgHeight, mQueryParams, _father.AppID);
@@ -112,7 +112,7 @@ namespace garmetec
 		{
 			while (!Terminated) {
 				if (Jobs.Count > 0) {
-					int lAnzahl = Jobs.Dequeue();
+					Jobs.TryDequeue(out int lAnzahl);
 					Angebote_PreviewList liste = null;
 					int lOldPos = mPosition;
 					while (liste == null) {

@@ -12,7 +12,7 @@ namespace garmetec
 		private PinModel mPreview;
 		public bool IsSleeping = false;
 		private int mPosition;
-		private volatile Queue<int> Jobs = new Queue<int>();
+		private System.Collections.Concurrent.ConcurrentQueue<int> Jobs = new System.Collections.Concurrent.ConcurrentQueue<int>();
 
 		public Comments_DataThread(Activity61PinDetails aFather, PinModel aPreview) : base(aFather)
 		{
@@ -44,7 +44,7 @@ namespace garmetec
 			while (!Terminated) {
 					if (Jobs.Count > 0) {
 						IsSleeping = false;
-						var aktuelleAnzahl = Jobs.Dequeue ();
+						Jobs.TryDequeue (out int aktuelleAnzahl);
 						List<PinComments> liste = null;
 						// Recorded before the request because a successful request advances
 						// mPosition; a start of zero tells AddComments this is the first page.

@@ -35,12 +35,13 @@ namespace garmetec
 		public abstract void Run();
 
 		/// <summary>
-		/// mRunning becomes true only once Execute runs on the new thread, so Stop right after
-		/// Start can return without signalling termination.
+		/// mRunning is set before the new thread starts, so Stop right after Start still signals
+		/// termination.
 		/// </summary>
 		public void Start()
 		{
 			mTerminated = false;
+			mRunning = true;
 			mThread = new System.Threading.Thread(Execute);
 			mThread.Start();
 		}

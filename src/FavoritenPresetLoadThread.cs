@@ -21,9 +21,9 @@ namespace garmetec
 		// Daten für Request bilden
 		private string RequestBuildArguments()
 		{
-			// Coordinates go out with eight decimals, e.g. "V2;6;52.37000000;9.73000000;A"; the
-			// decimal mark follows the current culture.
-			return String.Format("V2;{0};{1:0.00000000};{2:0.00000000};{3}", 6, mLat, mLng, "A");
+			// Coordinates go out with eight decimals and a decimal point in every culture, e.g.
+			// "V2;6;52.37000000;9.73000000;A".
+			return String.Format(System.Globalization.CultureInfo.InvariantCulture, "V2;{0};{1:0.00000000};{2:0.00000000};{3}", 6, mLat, mLng, "A");
 		}
 
 		// Steuert das Laden der Daten

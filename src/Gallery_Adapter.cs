@@ -23,10 +23,10 @@ namespace garmetec
             mFather = aFather;
         }
         /// <summary>
-        /// Filled from the UI thread by AddJob and drained by Run on this thread, with no lock
-        /// around the queue.
+        /// Filled from the UI thread by AddJob and drained by Run on this thread; the concurrent
+        /// queue needs no lock.
         /// </summary>
-        private volatile Queue<int> Jobs = new Queue<int>();
+        private System.Collections.Concurrent.ConcurrentQueue<int> Jobs = new System.Collections.Concurrent.ConcurrentQueue<int>();
         public void AddJob(int aPosition)
         {
             Jobs.Enqueue(aPosition);
@@ -41,7 +41,7 @@ namespace garmetec
             {
                 if (Jobs.Count > 0)
                 {
-                    int lPos = Jobs.Dequeue();
+                    Jobs.TryDequeue(out int lPos);
                     // The download runs on this worker thread; SetImage then moves the result onto
                     // the UI thread.
                     mFather.SetImage(lPos, DownloadBitmap(mFather.ImageUrl(lPos)));
@@ -67,9 +67,9 @@ namespace garmetec
                 Java.Net.URL lURL = new Java.Net.URL(aUrl);
                 Java.Net.URLConnection lConn = lURL.OpenConnection();
                 lConn.Connect();
-                System.IO.Stream lInStream = lConn.InputStream;
+                using System.IO.Stream lInStream = lConn.InputStream;
                 lBitmap = BitmapFactory.DecodeStream(lInStream);
-                // The stream is closed only on success; an exception skips this line.
+                // The stream is closed on success and on an exception alike.
                 lInStream.Close();
             }
             catch (Exception e)
@@ -117,20 +117,23 @@ namespace garmetec
             mWidth = aWidth;
             
             mThread = new Gallery_Thread(this);
-            // The worker starts here and runs until it is terminated.
+            // The worker starts here and runs until Dispose terminates it.
             mThread.Start();
         }
 
         protected override void Dispose(bool disposing)
         {
             base.Dispose(disposing);
-            // Recycles each bitmap that is still shown; this assumes every drawable is a
-            // BitmapDrawable.
+            mThread.Stop(false);
+            // Recycles each bitmap that is still shown but the activity's shared loading and error
+            // bitmaps; this assumes every drawable is a BitmapDrawable.
             foreach (ImageView lImg in mImgViews)
             {
                 if (lImg != null)
                 {
-                    ((BitmapDrawable)(lImg).Drawable).Bitmap.Recycle();
+                    Bitmap lBitmap = ((BitmapDrawable)(lImg).Drawable).Bitmap;
+                    if (lBitmap != ((Activity00Google)mFather).mLoadingBitmap && lBitmap != ((Activity00Google)mFather).mErrorBitmap)
+                        lBitmap.Recycle();
                     lImg.Dispose();
                 }
             }

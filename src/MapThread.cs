@@ -98,7 +98,9 @@ namespace garmetec
 			if (lStream == null)
 				return;
 
-			MapRoute lRoad = RoadFromDragDir(lStream);
+			MapRoute lRoad;
+			using (lStream)
+				lRoad = RoadFromDragDir(lStream);
 
 			// ShowRoute touches views, so it must run on the main thread rather than this worker.
 			Compatibility.RunOnMainThread(mFather, () =>

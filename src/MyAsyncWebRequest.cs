@@ -52,10 +52,13 @@ namespace garmetec
 			MyAsyncWebRequest state = (MyAsyncWebRequest)ar.AsyncState;
 
 			var request = state._request;
-			// A stopped loader keeps its state and closes nothing, so Started or Loading may
-			// remain.
+			// A stopped loader keeps its state, so Started or Loading may remain; the response it
+			// no longer reads is closed.
 			if (state._stopped)
+			{
+				try { request.EndGetResponse(ar).Close(); } catch (Exception) { }
 				return;
+			}
 
 			state._lastUpdate = DateTime.Now;
 			state._state = MyAsyncWebrequestState.Loading;
@@ -105,8 +108,9 @@ namespace garmetec
 			}
 			catch (Exception)
 			{
-				// Any read failure ends the chain, and data loaded so far stays in the memory
-				// stream.
+				// Any read failure ends the chain and closes the stream, and data loaded so far
+				// stays in the memory stream.
+				state._responseStream.Close();
 				state._state = MyAsyncWebrequestState.Error;
 			}
 		}

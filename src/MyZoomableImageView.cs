@@ -61,8 +61,8 @@ namespace garmetec
 			Bitmap lOldBitmap = mBitmap;
 			mBitmap = aBitmap;
 			// The old bitmap is recycled after the swap, so callers must not keep drawing it
-			// elsewhere.
-			if (lOldBitmap != null)
+			// elsewhere; the same bitmap set again stays.
+			if (lOldBitmap != null && lOldBitmap != aBitmap)
 				lOldBitmap.Recycle();
 
 			// A factor of 0 tells OnDraw to recompute the fit-to-screen scale and centring on the
@@ -112,6 +112,9 @@ namespace garmetec
 				// und wenn passend, das Bild in die Mitte des Displays rupfen
 				case MotionEventActions.Up:
 					mActivePointerId = INVALID_POINTER_ID;
+					// Without a bitmap there is nothing to re-centre.
+					if (mBitmap == null)
+						break;
 					// Margin is half the free width at minimum scale plus one pixel, e.g. width
 					// 1080, bitmap 1000 at scale 1 gives 41.
 					float x = 1 + (MeasuredWidth - mMinScaleFactor * mBitmap.Width) / 2;

@@ -36,9 +36,10 @@ namespace garmetec
                 Java.Net.URL aURL = new Java.Net.URL("http://www.app-server.example"+url);
                 Android.Graphics.BitmapFactory.Options o = new Android.Graphics.BitmapFactory.Options();
                 // The first pass reads only the size. The stream is opened a second time for the
-                // actual decode.
+                // actual decode; each is closed after its pass.
                 o.InJustDecodeBounds = true;
-                Android.Graphics.BitmapFactory.DecodeStream(aURL.OpenStream(), null, o);
+                using (System.IO.Stream lStream = aURL.OpenStream())
+                    Android.Graphics.BitmapFactory.DecodeStream(lStream, null, o);
                 int alt = o.OutHeight;
                 int breit = o.OutWidth;
 
@@ -53,10 +54,14 @@ namespace garmetec
 
                 o.InJustDecodeBounds = false;
 
-                newBitmap = BitmapFactory.DecodeStream(aURL.OpenStream(), null, o);
+                using (System.IO.Stream lStream = aURL.OpenStream())
+                    newBitmap = BitmapFactory.DecodeStream(lStream, null, o);
                 if (newBitmap != null)
                 {
-                    newBitmap = Android.Graphics.Bitmap.CreateScaledBitmap(newBitmap, Convert.ToInt32(newWidth), Convert.ToInt32(newHeight), true);
+                    Android.Graphics.Bitmap lDecoded = newBitmap;
+                    newBitmap = Android.Graphics.Bitmap.CreateScaledBitmap(lDecoded, Convert.ToInt32(newWidth), Convert.ToInt32(newHeight), true);
+                    if (newBitmap != lDecoded)
+                        lDecoded.Recycle();
                 }
             }
             catch (Exception e)

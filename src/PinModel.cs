@@ -62,11 +62,10 @@ namespace garmetec
             if (!lData.GetString(out locationName)) return false;
             long gpsWert;
             if (!lData.GetLong(5, out gpsWert)) return false;
-            // Coordinates come as value * 1e9; the float cast drops precision, for example
-            // 52374444000 becomes about 52.37444.
-            lat = (float)gpsWert/1000000000;
+            // Coordinates come as value * 1e9, for example 52374444000 becomes 52.374444.
+            lat = gpsWert / 1000000000.0;
             if (!lData.GetLong(5, out gpsWert)) return false;
-            lng = (float)gpsWert / 1000000000;
+            lng = gpsWert / 1000000000.0;
             if (!lData.GetString(out imgURL)) return false;
             if(!lData.GetLong(5, out likes)) return false;
             if(!lData.GetLong(5, out dislikes)) return false;

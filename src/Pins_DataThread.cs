@@ -21,9 +21,9 @@ namespace garmetec
 
         private String RequestBuildArguments()
         {
-            // Fields are separated by ';'; title and description are placed in as they are.
-            // Coordinates use 8 decimals.
-            return String.Format("V1;{0};{1};{2};{3};{4:0.00000000};{5:0.00000000};{6}", new object[] { 6, _data.title, _data.description, _data.locationName, _data.lat, _data.lng ,DateTime.Now});
+            // Fields are separated by ';', so a ';' in title, description or place becomes ','.
+            // Coordinates use 8 decimals and a decimal point; the date keeps the phone's format.
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture, "V1;{0};{1};{2};{3};{4:0.00000000};{5:0.00000000};{6}", new object[] { 6, _data.title.Replace(';', ','), _data.description.Replace(';', ','), _data.locationName.Replace(';', ','), _data.lat, _data.lng ,DateTime.Now.ToString()});
         }
 
         //reference: http://stackoverflow.com/questions/3078367/sending-telemetry-with-android-gps-data-via-a-wifi-to-a-server-using-c

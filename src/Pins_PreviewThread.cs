@@ -30,7 +30,7 @@ namespace garmetec
             return Jobs.Count > 0;
         }
 
-        private volatile Queue<int> Jobs = new Queue<int>();
+        private System.Collections.Concurrent.ConcurrentQueue<int> Jobs = new System.Collections.Concurrent.ConcurrentQueue<int>();
 
         public Pins_PreviewThread(Activity62PinListe aFather, double lat, double lng, int ImgWidth, Compatibility.Bitmap aErrorImage)
             : base(aFather)
@@ -48,7 +48,7 @@ namespace garmetec
         private String RequestBuildArguments(int anzahl)
         {
             // mPosition is the offset of the next page and anzahl is the page size.
-            return String.Format("V1;{0};{1};{2};{3:0.00000000};{4:0.00000000}",
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture, "V1;{0};{1};{2};{3:0.00000000};{4:0.00000000}",
             new object[] { 6, this.mPosition, anzahl, this.mLat, this.mLng});
         }
 
@@ -68,8 +68,9 @@ namespace garmetec
                     return null;
                 }
                 lDaten.myImageSmall = Compatibility.Bitmap.DownloadBitmap(lDaten.imgURL, newWidth, false);
-                // A failed thumbnail falls back to the shared error image.
-                if (lDaten.myImageSmall == null) { lDaten.myImageSmall = mErrorImage; }
+                // A failed thumbnail falls back to a copy of the error image, as each pin's bitmaps
+                // are disposed with the pin.
+                if (lDaten.myImageSmall == null) { lDaten.myImageSmall = new Compatibility.Bitmap(mErrorImage.Graphic.Copy(Bitmap.Config.Argb8888, false)); }
                 lListe.Add(lDaten);
             }
             return lListe;
@@ -101,7 +102,7 @@ namespace garmetec
                 int anzahl;
                 if (Jobs.Count > 0)
                 {
-                    anzahl = Jobs.Dequeue();
+                    Jobs.TryDequeue(out anzahl);
                     List<PinModel> liste = null;
 
                     // An old offset of 0 marks the first page, which AddPins gets as true.

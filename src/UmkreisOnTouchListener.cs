@@ -57,7 +57,7 @@ namespace garmetec
 
 		public bool OnTouch(View aView, MotionEvent aEvent)
 		{
-			if (aEvent.Action == MotionEventActions.Down || aEvent.Action == MotionEventActions.Move)
+			if (aEvent.Action == MotionEventActions.Down || aEvent.Action == MotionEventActions.Move || aEvent.Action == MotionEventActions.Up)
 			{
 				Update();
 			}

@@ -9,6 +9,7 @@ namespace Android.Graphics
 	public class Bitmap : Java.Lang.Object
 	{
 		public enum CompressFormat { Jpeg, Png }
+		public sealed class Config : Java.Lang.Object { public static readonly Config Argb8888 = new Config(); }
 
 		SKBitmap _sk;
 		public Bitmap(SKBitmap sk) { _sk = sk ?? throw new ArgumentNullException(nameof(sk)); Width = sk.Width; Height = sk.Height; }
@@ -20,6 +21,7 @@ namespace Android.Graphics
 		public bool IsRecycled => _sk == null;
 		public void Recycle() { _sk?.Dispose(); _sk = null; }
 		protected override void Dispose(bool disposing) => Recycle();
+		public Bitmap Copy(Config config, bool isMutable) => new Bitmap(Native.Copy(SKColorType.Rgba8888));
 
 		public bool Compress(CompressFormat format, int quality, Stream stream) =>
 			Native.Encode(stream, format == CompressFormat.Png ? SKEncodedImageFormat.Png : SKEncodedImageFormat.Jpeg, Math.Clamp(quality, 0, 100));

@@ -123,13 +123,13 @@ namespace Android.Widget
 			return true;
 		}
 
-		// A finger drag to position n: down, move, up, each through the touch listener first.
+		// A finger drag from the thumb to position n: down on the thumb, move, up, each through the touch listener first.
 		internal void Slide(int n)
 		{
-			float x = Max == 0 ? 0 : (float)Math.Clamp(n, 0, Max) / Max * Track;
+			float x0 = Max == 0 ? 0 : (float)Progress / Max * Track, x = Max == 0 ? 0 : (float)Math.Clamp(n, 0, Max) / Max * Track;
 			long t = Environment.TickCount64;
 			foreach (var a in new[] { MotionEventActions.Down, MotionEventActions.Move, MotionEventActions.Up })
-				DispatchTouchEvent(MotionEvent.Obtain(t, t += 50, a, x, MeasuredHeight / 2f, 0));
+				DispatchTouchEvent(MotionEvent.Obtain(t, t += 50, a, a == MotionEventActions.Down ? x0 : x, MeasuredHeight / 2f, 0));
 		}
 	}
 
@@ -353,6 +353,7 @@ namespace Android.Widget
 		readonly List<View> _headers = new List<View>();
 		public ListView(Context context) : base(context) { }
 		internal override int HeaderCount => _headers.Count;
+		public int HeaderViewsCount => _headers.Count;
 		public void AddHeaderView(View v)
 		{
 			if (v.Parent != null) throw new Java.Lang.IllegalStateException("this view is already inside a view group");

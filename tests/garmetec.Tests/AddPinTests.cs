@@ -119,7 +119,7 @@ public class AddPinTests
 		Assert.DoesNotContain(phone.Server.Log, l => l.Contains("Nur Beschreibung"));
 	}
 
-	/// <summary>A complete form is uploaded with its place, emptied, the keyboard hidden, "Speichern erfolgreich"; the pin wall then shows the pin.</summary>
+	/// <summary>A complete form is uploaded with its place, emptied, the keyboard hidden, "Speichern erfolgreich"; the pin wall then shows the pin (a ';' in the title, the field separator, as ',').</summary>
 	[Fact]
 	public void Save_Complete_UploadsThePin_AndTheWallShowsIt()
 	{
@@ -127,8 +127,8 @@ public class AddPinTests
 		phone.Device.Tap("mAddPinLocation");
 		Search(phone, 52.4394, 9.74, "Langenhagen");
 		phone.Device.Tap("mFinishButton");
-		string title = "Neu " + Guid.NewGuid().ToString("N")[..6];
-		phone.Device.Type("mAddPinTitle", title);
+		string id = Guid.NewGuid().ToString("N")[..6], title = "Neu, " + id;
+		phone.Device.Type("mAddPinTitle", "Neu; " + id);
 		phone.Device.Type("mAddPinDescription", "Mit Bild und Ort");
 		phone.Device.Tap("mAddPinButton");
 

@@ -34,6 +34,13 @@ public class DetailTests
 
 	static Intent LastIntent(Phone phone) => phone.Device.Intents.Last();
 
+	// The gallery adapter's own download thread (MyThread.Started).
+	static bool WorkerRuns(object adapter)
+	{
+		var worker = adapter.GetType().GetField("mThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(adapter);
+		return (bool)worker.GetType().GetProperty("Started").GetValue(worker);
+	}
+
 	/// <summary>The dialog messages shown while act runs (seen from another thread).</summary>
 	static List<string> Watch(Phone phone, Action act)
 	{
@@ -76,6 +83,12 @@ public class DetailTests
 		Assert.True(phone.View<ToggleButton>("BtnFavorit").Checked);
 		Assert.True(phone.Shown("BtnAnbieter") && phone.Shown("BtnBack") && !phone.Shown("listView1"));
 
+		// Shown twice within the text's 200 ms delay: the text stays in the details once.
+		phone.App.ShowAngebotDetails(phone.App.Preview);
+		phone.App.ShowAngebotDetails(phone.App.Preview);
+		phone.Device.RunQueued();
+		Assert.True(phone.Shown("AngeboteText"));
+
 		phone.Device.Back();
 		State(phone, ActivityState.Liste, "listView1");
 		Assert.Equal(ids, phone.Offers().Select(o => o.AngebotId));
@@ -93,6 +106,16 @@ public class DetailTests
 		phone.Device.Tap("AngeboteAnbieterStrasse");
 		Assert.Equal(n + 1, phone.Device.Intents.Count);
 		Assert.Equal("android.intent.action.VIEW data=http://www.shop.example", LastIntent(phone).ToString());
+		phone.Device.Back();
+		phone.Server.Execute("UPDATE kunden_adressen SET Strasse='www.shop.example/Sommer-Aktion' WHERE ID=0");
+		try
+		{
+			phone.OpenList(0);
+			Open(phone, 0);
+			phone.Device.Tap("AngeboteAnbieterStrasse");
+			Assert.Equal("android.intent.action.VIEW data=http://www.shop.example/Sommer-Aktion", LastIntent(phone).ToString());
+		}
+		finally { phone.Server.Execute("UPDATE kunden_adressen SET Strasse='www.shop.example' WHERE ID=0"); }
 		phone.Device.Back();
 		Open(phone, 2);
 		int before = phone.Device.Intents.Count;
@@ -162,6 +185,14 @@ public class DetailTests
 			phone.Device.Back();
 			State(phone, ActivityState.Details, "AngeboteTitle");
 			Assert.False(phone.Shown("GalleryAngebote"));
+
+			// Opened again: the old pictures' worker ends, the shared loading and error pictures stay.
+			var old = gallery.Adapter;
+			phone.Device.Tap("BtnAngebot2");
+			Assert.NotSame(old, gallery.Adapter);
+			phone.WaitFor(() => !WorkerRuns(old), "the old gallery worker to end");
+			Assert.False(app.mErrorBitmap.IsRecycled || app.mLoadingBitmap.IsRecycled);
+			Assert.True(Bmp(first).IsRecycled);
 		}
 		finally { phone.Server.Execute("UPDATE angebote SET Bilder=2 WHERE ID=1"); }
 	}

@@ -127,6 +127,46 @@ public class ListTests
 		var after = Enumerable.Range(0, 8).Select(i => RowText(Row(phone, i), Resource.Id.Angebote_PreviewEntfernung)).ToList();
 		Assert.NotEqual(before, after);
 		Assert.DoesNotContain("500 m entfernt", after);
+
+		// Tab after tab, then the app closes: a fix afterwards starts no search.
+		phone.OpenList(1);
+		phone.OpenList(0);
+		phone.Device.Quit();
+		int closed = OfferRequests(phone).Count;
+		phone.Device.Location(52.41, 9.71);
+		phone.Device.RunQueued(1000);
+		Assert.Equal(closed, OfferRequests(phone).Count);
+	}
+
+	/// <summary>An offer exactly where the phone stands reads "50 m entfernt".</summary>
+	[Fact]
+	public void OfferAtThePhonesOwnPlace_Reads50mEntfernt()
+	{
+		const double lat = 52.370325504, lng = 9.738599424; // here the distance's cosine sum rounds above one
+		string distance = null;
+		Exception error = null;
+		var server = new Phone().Server;
+		server.Execute("UPDATE kunden_adressen SET Lat=$1, Lng=$2 WHERE ID=1", lat, lng);
+		try
+		{
+			// On a thread of its own, so a list that never finishes its rows fails the test instead of holding it.
+			var t = new Thread(() =>
+			{
+				try
+				{
+					using var phone = Phone.Start();
+					phone.Device.Location(lat, lng);
+					var offers = phone.OpenList(0);
+					distance = RowText(Row(phone, offers.FindIndex(o => o.AdressId == 1)), Resource.Id.Angebote_PreviewEntfernung);
+				}
+				catch (Exception e) { error = e; }
+			}) { IsBackground = true };
+			t.Start();
+			Assert.True(t.Join(60000), "the list hung on the distance");
+		}
+		finally { server.Execute("UPDATE kunden_adressen SET Lat=52.3771, Lng=9.7386 WHERE ID=1"); }
+		Assert.Null(error);
+		Assert.Equal("50 m entfernt", distance);
 	}
 
 	static List<string> OfferRequests(Phone phone) => phone.Server.Log.Where(l => l.Contains("/app/angebote/")).ToList();

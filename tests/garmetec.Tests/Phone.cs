@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Sockets;
 using Android.Views;
 using Android.Widget;
 using GarmetecServer;
@@ -90,5 +91,38 @@ public sealed class Phone : IDisposable
 	{
 		if (Device != null && !Device.Finished)
 			Device.Quit();
+	}
+}
+
+/// <summary>
+/// A slow server: while it stands, the app's web requests (HttpWebRequest, WebClient) go to a local
+/// port that takes the connection and answers nothing; closing, after holdMs or at Dispose, fails
+/// them and puts the proxy back.
+/// </summary>
+public sealed class SilentProxy : IDisposable
+{
+	readonly TcpListener mListener = new(IPAddress.Loopback, 0);
+	readonly List<TcpClient> mHeld = new();
+	readonly IWebProxy mBefore = WebRequest.DefaultWebProxy;
+	readonly Timer mTimer;
+
+	public SilentProxy(int holdMs = Timeout.Infinite)
+	{
+		mListener.Start();
+		new Thread(() =>
+		{
+			try { while (true) { var c = mListener.AcceptTcpClient(); lock (mHeld) mHeld.Add(c); } }
+			catch (SocketException) { }
+		}) { IsBackground = true }.Start();
+		WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)mListener.LocalEndpoint).Port);
+		mTimer = new Timer(_ => Dispose(), null, holdMs, Timeout.Infinite);
+	}
+
+	public void Dispose()
+	{
+		mTimer?.Dispose();
+		WebRequest.DefaultWebProxy = mBefore;
+		mListener.Stop();
+		lock (mHeld) { mHeld.ForEach(c => c.Close()); mHeld.Clear(); }
 	}
 }

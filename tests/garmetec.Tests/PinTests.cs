@@ -103,6 +103,31 @@ public class PinTests
 		phone.WaitFor(() => phone.Server.Log.Skip(before).Any(l => l.Contains($"/app/getpins/ V1;6;{shown};4;")), "the next page");
 	}
 
+	/// <summary>A pin whose picture can't be read shows the error picture, also each time the wall loads again.</summary>
+	[Fact]
+	public void UnreadablePinPicture_ShowsTheErrorPicture_AfterEachLoad()
+	{
+		using var phone = Ready();
+		Wall(phone);
+		long id = Pins(phone, "pinlist_left")[0].pinID;
+		phone.Server.Execute("UPDATE pins SET Bild=X'00' WHERE ID=$1", id);
+		try
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				int before = phone.Server.Log.Count;
+				phone.Device.Tap("Tab6");
+				phone.WaitFor(() => phone.Server.Log.Skip(before).Any(l => l.Contains("/app/getpins/ V1;6;0;")), "the wall loading again");
+				phone.WaitFor(() => phone.App.CurrentState == ActivityState.PinListe && Pins(phone, "pinlist_left").Count > 0, "the wall");
+				phone.Device.RunQueued();
+			}
+		}
+		finally { phone.Server.Execute("UPDATE pins SET Bild=NULL WHERE ID=$1", id); }
+		var picture = Pins(phone, "pinlist_left").Concat(Pins(phone, "pinlist_right")).Single(p => p.pinID == id).myImageSmall;
+		Assert.Equal((72, 72), (picture.Width, picture.Height)); // the error picture (the app's icon)
+		Assert.False(picture.Graphic.IsRecycled);
+	}
+
 	/// <summary>Like and dislike: the count goes up by one and the server stored the rating.</summary>
 	[Fact]
 	public void LikeAndDislike_CountGoesUp_AndTheServerStoresIt()
@@ -217,6 +242,42 @@ public class PinTests
 		Assert.Contains("keyboard hidden", phone.Device.Records);
 	}
 
+	/// <summary>A slow server doesn't hold the screen while a comment is sent: the form closes at once.</summary>
+	[Fact]
+	public void Comment_SlowServer_TheScreenDoesNotWait()
+	{
+		using var phone = Ready();
+		Wall(phone);
+		OpenDetails(phone, "pinlist_left");
+		phone.Device.Tap("AddComment");
+		phone.Device.Type("AddCommentTextEdit", "Langsam");
+		var watch = System.Diagnostics.Stopwatch.StartNew();
+		using (new SilentProxy(4000))
+			phone.Device.Tap("SendComment");
+		Assert.True(watch.ElapsedMilliseconds < 2000, "the send button held the screen for " + watch.ElapsedMilliseconds + " ms");
+		Assert.True(phone.Shown("AddComment"));
+		Assert.False(phone.Shown("AddCommentTextEdit"));
+	}
+
+	/// <summary>Comments that arrive after the user went on to another tab leave that tab on the screen.</summary>
+	[Fact]
+	public void LateComments_LeaveTheTabTheUserWentTo()
+	{
+		using var phone = Ready();
+		Wall(phone);
+		var pin = Pins(phone, "pinlist_left")[0];
+		int before = phone.Server.Log.Count;
+		using (new SilentProxy())
+		{
+			phone.Device.Tap("pinlist_left/0/pinPreviewImageButton");
+			phone.Device.Tap("Tab5");
+		}
+		phone.WaitFor(() => phone.Server.Log.Skip(before).Any(l => l.Contains($"/app/pindetails/ {pin.pinID};0;")), "the late comments");
+		phone.Device.RunQueued(500);
+		Assert.Equal(ActivityState.Maske, phone.App.CurrentState);
+		Assert.True(phone.Shown("Settings"));
+	}
+
 	/// <summary>Tapping the big picture zooms it full screen; back returns to the details, back again to the wall.</summary>
 	[Fact]
 	public void Zoom_ShowsThePictureFullScreen_BackReturnsToDetailsThenWall()
@@ -232,6 +293,10 @@ public class PinTests
 		phone.Device.Back();
 		Assert.True(phone.Shown("ImageZoom"));
 		Assert.Equal(ActivityState.PinDetails, phone.App.CurrentState);
+		phone.Device.Tap("ImageZoom");
+		Assert.StartsWith("MyZoomableImageView", phone.Device.Screen());
+		phone.Device.Back();
+		Assert.False(Picture(phone.Device.Find("ImageZoom")).IsRecycled);
 
 		phone.Device.Tap("BtnBack");
 		Assert.Equal(ActivityState.PinListe, phone.App.CurrentState);

@@ -70,9 +70,17 @@ public class SettingsTests
 		Assert.False(phone.App.SettingsFavoritNotify);
 	}
 
-	/// <summary>First start: preset favourites from the server (branch 1, AppID, FirstTime "no"); a later start asks no more.</summary>
+	/// <summary>First start on a German phone: preset favourites from the server (branch 1, AppID, FirstTime "no", coordinates with a decimal point); a later start asks no more.</summary>
 	[Fact]
 	public void FirstStart_StoresThePresetFavourite_LaterStartsDontAskAgain()
+	{
+		var culture = CultureInfo.DefaultThreadCurrentCulture;
+		CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+		try { FirstStart(); }
+		finally { CultureInfo.DefaultThreadCurrentCulture = culture; }
+	}
+
+	static void FirstStart()
 	{
 		using var phone = Phone.Start();
 		phone.WaitFor(() => !phone.App.Favs.FirstTime && phone.App.Favs.ContainsFiliale(1), "the preset");
