@@ -157,26 +157,29 @@ namespace garmetec
                 String.Format("{0};{1};{2}", PinData.pinID, mAddCommentTextEdit.Text, DateTime.Now.ToString()));
             new System.Threading.Thread(() =>
             {
+                bool lSaved = false;
                 try
                 {
                     using var client = new WebClient();
-                    string content = client.DownloadString(url);
-                    if (Convert.ToBoolean(content))
-                    {
-                        // erfolgreich, Liste erneuern.
-                        RunOnUiThread(() => mPinCommentListAdapter.NotifyDataSetChanged());
-                    }
-                    else
-                    {
-                        RunOnUiThread(() => Toast.MakeText(this, "Fehler beim Speichern", ToastLength.Short).Show());
-                    }
+                    lSaved = Convert.ToBoolean(client.DownloadString(url));
                 }
                 catch (Exception e)
                 {
                     Compatibility.Log("SaveComment", e.Message);
-                    RunOnUiThread(() => Toast.MakeText(this, "Fehler beim Speichern", ToastLength.Short).Show());
                 }
-                RunOnUiThread(StartSearchComments);
+                RunOnUiThread(() =>
+                {
+                    if (lSaved)
+                    {
+                        // erfolgreich, Liste erneuern.
+                        mPinCommentListAdapter.NotifyDataSetChanged();
+                    }
+                    else
+                    {
+                        Toast.MakeText(this, "Fehler beim Speichern", ToastLength.Short).Show();
+                    }
+                    StartSearchComments();
+                });
             }).Start();
 
             Compatibility.Show(mAddCommentText);
