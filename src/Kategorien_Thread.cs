@@ -11,9 +11,9 @@ namespace garmetec
     class Kategorien_Thread : MyWebRequestThread
     {
         /// <summary>
-        /// Hides the base class field so this class works with the concrete activity type.
+        /// The concrete activity type, which AddKategorien needs.
         /// </summary>
-        private new Activity70Kategorien _father;
+        private Activity70Kategorien _father;
 
         List<Kategorie> mStore;
         public bool IsSleeping; //<<< detects when the thread finish processing

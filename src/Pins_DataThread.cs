@@ -6,7 +6,7 @@ namespace garmetec
 {
     class Pins_DataThread : MyWebRequestThread
     {
-        private new Activity91AddPin _father;
+        private Activity91AddPin _father;
 
         private String lastError = "";
         

@@ -8,7 +8,7 @@ namespace garmetec
     //Hier wird aus den übergebenen Daten mehrere Pins ausgelesen
     class Pins_PreviewThread : MyWebRequestThread
     {
-        private new Activity62PinListe _father;
+        private Activity62PinListe _father;
 
         private double mLat;
         private double mLng;
