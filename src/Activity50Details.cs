@@ -211,12 +211,12 @@ namespace garmetec
             mBtnFavorit.Checked = Favs.ContainsFiliale(Preview.AdressId);
 
             //Anbieter Button nur wenn kein Spritpreis
-            int i2 = -1;
+            int lSpritpreis = -1;
             foreach (string item in Activity35Settings.Benzinarten)
             {
-                if (mAngeboteTitle.Text == item.ToString()) i2 = 1;
+                if (mAngeboteTitle.Text == item.ToString()) lSpritpreis = 1;
             }
-            if (i2 > 0)
+            if (lSpritpreis > 0)
             {
                 Compatibility.Hide(mBtnAnbieter);
             }
@@ -234,8 +234,8 @@ namespace garmetec
 
         public void BtnFilialeFavoritClick(Compatibility.ToggleButton ClickedButton)
         {
-            bool ok = ClickedButton.Checked;
-            if (ok)
+            bool isToggleButtonOn = ClickedButton.Checked;
+            if (isToggleButtonOn)
             {
                 Favs.AddFiliale(Preview.AdressId);
                 if (!SettingsFavoritNotify)

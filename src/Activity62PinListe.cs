@@ -103,22 +103,22 @@ namespace garmetec
             return totalHeight;
         }
 
-        public void SaveLikesDislikes(PinModel makeChanges, bool liked)
+        public void SaveLikesDislikes(PinModel aPin, bool liked)
         {
             try
             {
-                string aUrl = RequestEncode("http://www.app-backend.example/app/saverating/",String.Format("{0};{1}", makeChanges.pinID, liked));
+                string lUrl = RequestEncode("http://www.app-backend.example/app/saverating/",String.Format("{0};{1}", aPin.pinID, liked));
                 using var wc = new WebClient();
-                string newData = wc.DownloadString(aUrl);
+                string newData = wc.DownloadString(lUrl);
                 if (Convert.ToBoolean(newData))
                 {
                     if (liked)
                     {
-                        makeChanges.likes++;
+                        aPin.likes++;
                     }
                     else
                     {
-                        makeChanges.dislikes++;
+                        aPin.dislikes++;
                     }
                     mPinListAdapterLeft.NotifyDataSetChanged();
                     mPinListAdapterRight.NotifyDataSetChanged();

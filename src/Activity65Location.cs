@@ -268,7 +268,7 @@ namespace garmetec
                     break;
                 case TabAction.FAVORITEN:
                     string sql = "";
-                    sql=String.Format("( {0} or {1} )",Favs.FilialenCount==0 ? "False" : "kunden_adressen.ID IN (" + Favs.FillialenToString() + ")",
+                    sql=String.Format("( {0} or {1} )",Favs.FilialenCount==0 ? "False" : "kunden_adressen.ID IN (" + Favs.FilialenToString() + ")",
                                                             Favs.AnbieterCount==0 ? "False" : "angebote.KundenID IN (" + Favs.AnbieterToString() + ")");
 
                     StartAngeboteSuche(sql);

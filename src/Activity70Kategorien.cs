@@ -131,9 +131,9 @@ public class Activity70Kategorien : Activity65Location
         public void AddKategorien()
         {
             mAdapter.Clear();
-            foreach (Kategorie kategorieList in Kategorien)
+            foreach (Kategorie kategorie in Kategorien)
             {
-                mAdapter.Add(kategorieList);
+                mAdapter.Add(kategorie);
             }
             mAdapter.NotifyDataSetChanged();
             SetState(ActivityState.Maske);

@@ -87,9 +87,9 @@ namespace garmetec
                     mAdapter.Clear();
                     mAdapter.Add(new Kategorie(-1, "alle", "", ""));
                     List<Kategorie> KategorieList = new List<Kategorie>(Kategorien);
-                    foreach (Kategorie kategorieList in KategorieList)
+                    foreach (Kategorie kategorie in KategorieList)
                     {
-                        mAdapter.Add(kategorieList);
+                        mAdapter.Add(kategorie);
                     }
                 }
 

@@ -203,11 +203,11 @@ namespace garmetec
 				BitmapFactory.DecodeStream (lStream, null, options);
 
 			int height = options.OutHeight;
-			int _width = options.OutWidth;
+			int imageWidth = options.OutWidth;
 
 			double fWidth = width;
 			// Target height at display width, e.g. a 4000x3000 source at width 1080 gives 810.
-			double ratio = (double) fWidth / (double) _width * height;
+			double ratio = (double) fWidth / (double) imageWidth * height;
 			options.InSampleSize = CalculateInSampleSize (options, Convert.ToInt32(fWidth), Convert.ToInt32(ratio));
 
 
@@ -227,12 +227,12 @@ namespace garmetec
 			// extract the image dimension
 
 			int height = options.OutHeight;
-			int _width = options.OutWidth;
+			int imageWidth = options.OutWidth;
 
 
 
 			double fWidth = width;
-			double ratio = (double) fWidth / (double) _width * height;
+			double ratio = (double) fWidth / (double) imageWidth * height;
 			// calculate the scale factor
 			options.InSampleSize = CalculateInSampleSize(options, Convert.ToInt32(fWidth), Convert.ToInt32(ratio));
 			// set the scale factor and set to false the inJustDecodeBounds

@@ -98,8 +98,8 @@ namespace garmetec
 				holder = new Angebote_AdapterViewholder(rowView);
 				rowView.Tag = holder;
 			}
-			Angebote_Preview values = GetItem(position);
-			holder.PreviewImage.SetImageBitmap(values.Preview.Graphic);
+			Angebote_Preview preview = GetItem(position);
+			holder.PreviewImage.SetImageBitmap(preview.Preview.Graphic);
 			bool ungerade = (position % 2 == 1);
 			if (ungerade) {
 				rowView.SetBackgroundColor(Android.Graphics.Color.Rgb(242, 242, 242));
@@ -109,28 +109,28 @@ namespace garmetec
 				holder.PreviewImage.SetBackgroundResource(Resource.Drawable.angeboteback);
 			}
 
-			values.SetMyLocation(mLat, mLng);
+			preview.SetMyLocation(mLat, mLng);
 			String s = MyPreferences.GetString("LastClose", 
 			                           System.DateTime.Now.ToString());
-			DateTime LastUpdate;
-			DateTime.TryParse(s, out LastUpdate);
-			if (LastUpdate < values.Von) {
+			DateTime lLastClose;
+			DateTime.TryParse(s, out lLastClose);
+			if (lLastClose < preview.Von) {
 				holder.PreviewNewImage.Visibility = ViewStates.Visible;
 			} else {
 				holder.PreviewNewImage.Visibility = ViewStates.Gone;
 			}
-			if (values.Privat == "P") {
+			if (preview.Privat == "P") {
 				holder.PreviewPrivatImage.Visibility = ViewStates.Visible;
 			} else {
 				holder.PreviewPrivatImage.Visibility = ViewStates.Gone;
 			}
-			holder.PreviewTitle.Text = values.Title;
-			holder.PreviewSubTitle.Text = values.SubTitle;
-			holder.PreviewEntfernung.Text = values.Entfernung().ToString();
-			holder.PreviewAlterPreis.Text = values.AlterPreisText;
+			holder.PreviewTitle.Text = preview.Title;
+			holder.PreviewSubTitle.Text = preview.SubTitle;
+			holder.PreviewEntfernung.Text = preview.Entfernung().ToString();
+			holder.PreviewAlterPreis.Text = preview.AlterPreisText;
 			holder.PreviewAlterPreis.PaintFlags = holder.PreviewAlterPreis.PaintFlags | Android.Graphics.PaintFlags.StrikeThruText;
-			holder.PreviewPreis.Text = values.PreisText;
-			holder.PreviewRabatt.Text = values.RabattText;
+			holder.PreviewPreis.Text = preview.PreisText;
+			holder.PreviewRabatt.Text = preview.RabattText;
 			return rowView;
 		}
 		

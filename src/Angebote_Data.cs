@@ -60,22 +60,22 @@ namespace garmetec
 		
 		public Boolean Decode(MyWebRequestData lData, int aImgWidth, int aImgHeight)
 		{
-			String MyString;
+			String lString;
 			
-			int mNumImages = lData.NextByte();
-			int Version = lData.NextByte();
-			if (Version <= 2) {
+			int lNumImages = lData.NextByte();
+			int lVersion = lData.NextByte();
+			if (lVersion <= 2) {
 				if (!lData.GetString(out mText)) {
 					return false;
 				}
-				if (!lData.GetString(out MyString)) {
+				if (!lData.GetString(out lString)) {
 					return false;
 				}
-				mIsTelefon = (MyString == "J");
-				if (!lData.GetString(out MyString)) {
+				mIsTelefon = (lString == "J");
+				if (!lData.GetString(out lString)) {
 					return false;
 				}
-				mIsEmail = (MyString == "J");
+				mIsEmail = (lString == "J");
 				if (!lData.GetString(out mAnbieterName1)) {
 					return false;
 				}
@@ -85,19 +85,19 @@ namespace garmetec
  				if (!lData.GetString(out mAnbieterStrasse)) {
 					return false;
 				}
-				 if (!lData.GetString(out MyString)) {
+				 if (!lData.GetString(out lString)) {
 					return false;
 				}
-				if (MyString != "") {
-					mAnbieterStrasse += " " + MyString;
+				if (lString != "") {
+					mAnbieterStrasse += " " + lString;
 				}
 				if (!lData.GetString(out mAnbieterOrt)) {
 					return false;
 				}
-				if (!lData.GetString(out MyString)) {
+				if (!lData.GetString(out lString)) {
 					return false;
 				}
-				mAnbieterOrt += " " + MyString;
+				mAnbieterOrt += " " + lString;
 				if (!lData.GetString(out mAnbieterBeschreibung)) {
 					return false;
 				}
@@ -110,29 +110,29 @@ namespace garmetec
 				if (!lData.GetString(out mTelefon)) {
 					return false;
 				}
-				for(var i = 0; i < mNumImages; i++)
+				for(var i = 0; i < lNumImages; i++)
 				{
-					if(!lData.GetString(out MyString))
+					if(!lData.GetString(out lString))
 					{
 						return false;
 					}
-					mImgUrls.Add(MyString);
+					mImgUrls.Add(lString);
 				}
-				GetBitmaps(lData, aImgWidth, aImgHeight, mNumImages);
+				GetBitmaps(lData, aImgWidth, aImgHeight, lNumImages);
 				return true;
 			} 
-			if (Version == 3) {
+			if (lVersion == 3) {
 				if (!lData.GetString(out mText)) {
 					return false;
 				}
-				if (!lData.GetString(out MyString)) {
+				if (!lData.GetString(out lString)) {
 					return false;
 				}
-				mIsTelefon = (MyString == "J");
-				if (!lData.GetString(out MyString)) {
+				mIsTelefon = (lString == "J");
+				if (!lData.GetString(out lString)) {
 					return false;
 				}
-				mIsEmail = (MyString == "J");
+				mIsEmail = (lString == "J");
 				if (!lData.GetString(out mAnbieterName1)) {
 					return false;
 				}
@@ -142,19 +142,19 @@ namespace garmetec
  				if (!lData.GetString(out mAnbieterStrasse)) {
 					return false;
 				}
-				 if (!lData.GetString(out MyString)) {
+				 if (!lData.GetString(out lString)) {
 					return false;
 				}
-				if (MyString != "") {
-					mAnbieterStrasse += " " + MyString;
+				if (lString != "") {
+					mAnbieterStrasse += " " + lString;
 				}
 				if (!lData.GetString(out mAnbieterOrt)) {
 					return false;
 				}
-				if (!lData.GetString(out MyString)) {
+				if (!lData.GetString(out lString)) {
 					return false;
 				}
-				mAnbieterOrt += " " + MyString;
+				mAnbieterOrt += " " + lString;
 				if (!lData.GetString(out mAnbieterBeschreibung)) {
 					return false;
 				}
@@ -173,18 +173,18 @@ namespace garmetec
 				if (!lData.GetLong(5, out mAnbieterID)) {
 					return false;
 				}
-				for(var i = 0; i < mNumImages; i++)
+				for(var i = 0; i < lNumImages; i++)
 				{
-					if(!lData.GetString(out MyString))
+					if(!lData.GetString(out lString))
 					{
 						return false;
 					}
-					mImgUrls.Add(MyString);
+					mImgUrls.Add(lString);
 				}
-				GetBitmaps(lData, aImgWidth, aImgHeight, mNumImages);
+				GetBitmaps(lData, aImgWidth, aImgHeight, lNumImages);
 				return true;
 			} 
-			Compatibility.Log("DATA", string.Format("ungültige Version #{0}", Version));
+			Compatibility.Log("DATA", string.Format("ungültige Version #{0}", lVersion));
 			return false;
 		}
 		

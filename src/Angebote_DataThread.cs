@@ -63,12 +63,12 @@ namespace garmetec
 				return null;
 			}
 			lData.Index = 6;
-			Angebote_Data lPreviewData = new Angebote_Data();
+			Angebote_Data lDetailData = new Angebote_Data();
 
-			if (!lPreviewData.Decode(lData, mImgWidth, mImgHeight)) {
+			if (!lDetailData.Decode(lData, mImgWidth, mImgHeight)) {
 				return null;
 			}
-			return lPreviewData;
+			return lDetailData;
 		}
 	}
 }

@@ -43,18 +43,18 @@ namespace garmetec
 
 		public bool IsOpen()
 		{
-			int my_kategorie = -1;
+			int lSpritpreis = -1;
 			foreach (String name in Activity35Settings.Benzinarten) {
 				if (Title == name.ToString()) {
-					my_kategorie = 1;
+					lSpritpreis = 1;
 				}
 			}
-			if (my_kategorie > 0) {
+			if (lSpritpreis > 0) {
 				try {
 
 					string url = RequestEncode(@"http://www.offers-app.example/app/IsPetrolStationOpen/", this.mAdressId.ToString());
-					using var webClient2 = new WebClient();
-            		string isOpen = webClient2.DownloadString(url);
+					using var webClient = new WebClient();
+            		string isOpen = webClient.DownloadString(url);
             		return Convert.ToBoolean(isOpen);
 				} catch (Exception ex) {
 					Compatibility.Log("IsPetrolStationOpen", ex.Message);
@@ -127,17 +127,17 @@ namespace garmetec
 				return false;
 			}
 			{
-				Int64 Lat;
-				if (!lData.GetLong(5, out Lat))
+				Int64 lLat;
+				if (!lData.GetLong(5, out lLat))
 				{
 					return false;
 				}
-				mLat = Lat / 1000000000.0;
-				Int64 Lng;
-				if (!lData.GetLong(5, out Lng)) {
+				mLat = lLat / 1000000000.0;
+				Int64 lLng;
+				if (!lData.GetLong(5, out lLng)) {
 					return false;
 				}
-				mLng = Lng / 1000000000.0;
+				mLng = lLng / 1000000000.0;
 			}
 			if (!lData.GetString(out mTitle)) {
 				return false;
@@ -148,19 +148,19 @@ namespace garmetec
 			if (!lData.GetString(out mImageUrl)) {
 				return false;
 			}
-			String MyString = "";
-			if (!lData.GetString(out MyString)) {
+			String lString = "";
+			if (!lData.GetString(out lString)) {
 				return false;
 			}
-			DateTime.TryParse(MyString, out mVon);
+			DateTime.TryParse(lString, out mVon);
 			if (!lData.GetString(out mPrivat)) {
 				return false;
 			}
-			Int64 MyInt = 1;
-			if (!lData.GetLong(4, out MyInt)) {
+			Int64 lUnschaerfe = 1;
+			if (!lData.GetLong(4, out lUnschaerfe)) {
 				return false;
 			}
-			mUnschaerfe = (int)MyInt;
+			mUnschaerfe = (int)lUnschaerfe;
 			if (Privat != "P")
 			{
 				mUnschaerfe = 1;

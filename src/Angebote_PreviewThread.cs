@@ -59,36 +59,36 @@ namespace garmetec
 			}
 			Angebote_PreviewList lPreviewList = new Angebote_PreviewList();
 			lData.Index = 6;
-			int MyCount = lData.NextByte();
-			int Version = lData.NextByte(); // Version
-			DateTime LastUpdate = DateTime.Now;
-			if (Version ==  3) {
+			int lCount = lData.NextByte();
+			int lVersion = lData.NextByte();
+			DateTime lLastUpdate = DateTime.Now;
+			if (lVersion ==  3) {
 				string s = "";
 				if (!lData.GetString(out s))
 				{
 					return null;
 				}
-				if (!DateTime.TryParse(s, out LastUpdate)) {
-				   LastUpdate = DateTime.Now;
+				if (!DateTime.TryParse(s, out lLastUpdate)) {
+				   lLastUpdate = DateTime.Now;
 				} 
 			}
 			MyPreferences.PutString("LastAngebotUpdate", 
-			                         LastUpdate.ToString());
-			for (int i = 0; i < MyCount; i++) {
+			                         lLastUpdate.ToString());
+			for (int i = 0; i < lCount; i++) {
 				Angebote_Preview lPreview = new Angebote_Preview();
-				if (!lPreview.Decode(lData, Version)) {
+				if (!lPreview.Decode(lData, lVersion)) {
 					return null;
 				}
 				lPreviewList.Add(lPreview);
 			}
 			Compatibility.Bitmap lBitmap;
-			if (!lData.GetBitmap(out lBitmap, mImgWidth * MyCount, mImgHeight)) {
+			if (!lData.GetBitmap(out lBitmap, mImgWidth * lCount, mImgHeight)) {
 				return null;
 			}
 			if (lBitmap == null) {
 				return lPreviewList;
 			}
-			for (int i = 0; i < MyCount; i++) {
+			for (int i = 0; i < lCount; i++) {
 				lPreviewList[i].Preview = Compatibility.Bitmap.CreateBitmap(lBitmap, i * mImgWidth, 0, mImgWidth, mImgHeight);
 			}
 			return lPreviewList;

@@ -9,15 +9,15 @@ namespace garmetec
 	{
 		private Activity61PinDetails _father;
 
-		private PinModel mPreview;
+		private PinModel mPin;
 		public bool IsSleeping = false;
 		private int mPosition;
 		private System.Collections.Concurrent.ConcurrentQueue<int> Jobs = new System.Collections.Concurrent.ConcurrentQueue<int>();
 
-		public Comments_DataThread(Activity61PinDetails aFather, PinModel aPreview) : base(aFather)
+		public Comments_DataThread(Activity61PinDetails aFather, PinModel aPin) : base(aFather)
 		{
 			_father = aFather;
-			this.mPreview = aPreview;
+			this.mPin = aPin;
 			this.mPosition = 0;
 		}
 
@@ -33,7 +33,7 @@ namespace garmetec
 
 		private string RequestBuildArguments(int anzahl)
 		{
-			return mPreview.pinID.ToString() + ";" + mPosition + ";" + anzahl;
+			return mPin.pinID.ToString() + ";" + mPosition + ";" + anzahl;
 		}
 
 		/// <summary>

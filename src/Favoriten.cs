@@ -35,7 +35,7 @@ namespace garmetec
         {
             return String.Join(",",mFilialen.ToArray());
         }
-        public string FillialenToString()
+        public string FilialenToString()
         {
             return String.Join(",", mFilialen.ToArray()); 
         }
@@ -56,7 +56,7 @@ namespace garmetec
         /// </summary>
         public void Save()
         {
-            MyPreferences.PutString("FavoritenFilialen", FillialenToString());
+            MyPreferences.PutString("FavoritenFilialen", FilialenToString());
             MyPreferences.PutString("FavoritenAnbieter", AnbieterToString());
         }
         /// <summary>
@@ -110,9 +110,9 @@ namespace garmetec
         /// </summary>
         public bool Decode(MyWebRequestData lData)
         {
-            int lErrorCode = lData.NextByte();
+            int lRecordType = lData.NextByte();
             
-            if (lErrorCode == 1)
+            if (lRecordType == 1)
             {
                 long lID;
                 if (!lData.GetLong(4, out lID)) return false;
@@ -121,7 +121,7 @@ namespace garmetec
                 Save();
                 return true;
             }
-            else if (lErrorCode == 2)
+            else if (lRecordType == 2)
             {
                 long lID;
                 if (!lData.GetLong(4, out lID)) return false;

@@ -38,8 +38,8 @@ namespace garmetec
 		// Laden der Daten
 		private void LoadData()
 		{
-			string lXml = RequestEncode("http://www.cityapp.example/app/favoritenpreset/", RequestBuildArguments());
-			MyWebRequestData lData = RequestExecuteBin(lXml);
+			string lUrl = RequestEncode("http://www.cityapp.example/app/favoritenpreset/", RequestBuildArguments());
+			MyWebRequestData lData = RequestExecuteBin(lUrl);
 			if (lData == null)
 				return;
 

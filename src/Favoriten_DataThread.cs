@@ -34,9 +34,9 @@ namespace garmetec
 		// Senden der Daten
 		private void SendData()
 		{
-			string lXml = RequestEncode("http://www.cityapp.example/app/favoriten/", RequestBuildArguments());
+			string lUrl = RequestEncode("http://www.cityapp.example/app/favoriten/", RequestBuildArguments());
 			// The reply is ignored; sending favourites is fire-and-forget.
-			RequestExecuteBin(lXml);
+			RequestExecuteBin(lUrl);
 		}
 	}
 }

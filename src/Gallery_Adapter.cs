@@ -211,8 +211,8 @@ namespace garmetec
         public Bitmap GetImage(int Position)
         {
             ImageView img = mImgViews[Position];
-            Android.Graphics.Drawables.BitmapDrawable aDrawable = (Android.Graphics.Drawables.BitmapDrawable)img.Drawable;
-            Bitmap lBitmap = aDrawable.Bitmap;
+            Android.Graphics.Drawables.BitmapDrawable lDrawable = (Android.Graphics.Drawables.BitmapDrawable)img.Drawable;
+            Bitmap lBitmap = lDrawable.Bitmap;
 
             return lBitmap;
         }

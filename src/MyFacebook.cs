@@ -110,14 +110,14 @@ namespace garmetec
 			parameters.PutString("link", _shareLink);
 			parameters.PutString("picture", _shareImage);
 
-			AsyncFacebookRunner asyncRunnet = new AsyncFacebookRunner(_facebookSession);
+			AsyncFacebookRunner asyncRunner = new AsyncFacebookRunner(_facebookSession);
 
 			ShareListener sl = new ShareListener(_father);
 
 			sl.MessageCallback = MessageCallback;
 
 			// Posts in the background, and the result arrives in ShareListener.
-			asyncRunnet.Request("me/feed", parameters, "POST", sl, null);
+			asyncRunner.Request("me/feed", parameters, "POST", sl, null);
 		}
 
 		public void PostShare(string aTitle, string aText, string aLink, string aImageLink)

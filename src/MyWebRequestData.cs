@@ -39,36 +39,36 @@ namespace garmetec
 		public Boolean GetString(out string aResult)
 		{
 			aResult = "";
-			Int64 lenlen;
-			if (!GetLong(2, out lenlen)) {
+			Int64 lLength;
+			if (!GetLong(2, out lLength)) {
 				return false;
 			}
-			if (mCount < mIdx + lenlen) {
-				Compatibility.Log(TAG, string.Format("{2}: unexpected EOF reading {0} bytes bei Index {1}", lenlen, mIdx, mMyName));
+			if (mCount < mIdx + lLength) {
+				Compatibility.Log(TAG, string.Format("{2}: unexpected EOF reading {0} bytes bei Index {1}", lLength, mIdx, mMyName));
 				return false;
 			}
 			UTF8Encoding encoding = new UTF8Encoding();
 	
-			aResult = encoding.GetString(mData, mIdx, (int)lenlen);
-			mIdx += (int)lenlen;
+			aResult = encoding.GetString(mData, mIdx, (int)lLength);
+			mIdx += (int)lLength;
 			return true;
 		}
 		
 		public Boolean GetDateTime(out DateTime aResult)
 		{
-			Int64 lenlen;
+			Int64 lLength;
 			String result = "";
 			aResult = DateTime.MinValue;
-			if (!GetLong(2, out lenlen)) {
+			if (!GetLong(2, out lLength)) {
 				return false;
 			}
-			if (mCount < mIdx + lenlen) {
-				Compatibility.Log(TAG, string.Format("{2}: unexpected EOF reading {0} bytes bei Index {1}", lenlen, mIdx, mMyName));
+			if (mCount < mIdx + lLength) {
+				Compatibility.Log(TAG, string.Format("{2}: unexpected EOF reading {0} bytes bei Index {1}", lLength, mIdx, mMyName));
 				return false;
 			}
 			UTF8Encoding encoding = new UTF8Encoding();
-			result = encoding.GetString(mData, mIdx, (int)lenlen);
-			mIdx += (int)lenlen;
+			result = encoding.GetString(mData, mIdx, (int)lLength);
+			mIdx += (int)lLength;
 			try {
 				aResult = Convert.ToDateTime(result);
 			} catch {

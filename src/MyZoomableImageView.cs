@@ -142,16 +142,16 @@ namespace garmetec
 				case MotionEventActions.PointerUp:
 					// Index of the lifted pointer comes from the action bits; if it was the
 					// tracked one, tracking moves to the other of the first two pointers.
-					int pointerIndex5 = (int)(ev.Action & MotionEventActions.PointerIndexMask) >> (int)MotionEventActions.PointerIndexShift;
-					int pointerId = ev.GetPointerId(pointerIndex5);
+					int lLiftedPointerIndex = (int)(ev.Action & MotionEventActions.PointerIndexMask) >> (int)MotionEventActions.PointerIndexShift;
+					int pointerId = ev.GetPointerId(lLiftedPointerIndex);
 					if (pointerId == mActivePointerId)
 					{
-						int lPinterIndex6;
-						if (pointerIndex5 == 0) lPinterIndex6 = 1; else lPinterIndex6 = 0;
+						int lNewPointerIndex;
+						if (lLiftedPointerIndex == 0) lNewPointerIndex = 1; else lNewPointerIndex = 0;
 
-						mLastTouchX = ev.GetX(lPinterIndex6);
-						mLastTouchY = ev.GetY(lPinterIndex6);
-						mActivePointerId = ev.GetPointerId(lPinterIndex6);
+						mLastTouchX = ev.GetX(lNewPointerIndex);
+						mLastTouchY = ev.GetY(lNewPointerIndex);
+						mActivePointerId = ev.GetPointerId(lNewPointerIndex);
 					}
 					break;
 			}

@@ -33,20 +33,20 @@ namespace garmetec
             try
             {
                 // url is treated as a path on the app server.
-                Java.Net.URL aURL = new Java.Net.URL("http://www.app-server.example"+url);
+                Java.Net.URL lURL = new Java.Net.URL("http://www.app-server.example"+url);
                 Android.Graphics.BitmapFactory.Options o = new Android.Graphics.BitmapFactory.Options();
                 // The first pass reads only the size. The stream is opened a second time for the
                 // actual decode; each is closed after its pass.
                 o.InJustDecodeBounds = true;
-                using (System.IO.Stream lStream = aURL.OpenStream())
+                using (System.IO.Stream lStream = lURL.OpenStream())
                     Android.Graphics.BitmapFactory.DecodeStream(lStream, null, o);
-                int alt = o.OutHeight;
+                int hoch = o.OutHeight;
                 int breit = o.OutWidth;
 
                 double newWidth = (double)mImgWidth;
                 // Keeps the aspect ratio, for example 800x600 scaled to width 400 gives height
                 // 300.
-                double newHeight = (newWidth / (double)breit) * (double)alt;
+                double newHeight = (newWidth / (double)breit) * (double)hoch;
 
                 // Decodes at a reduced size first, then scales exactly to the target width and
                 // height.
@@ -54,7 +54,7 @@ namespace garmetec
 
                 o.InJustDecodeBounds = false;
 
-                using (System.IO.Stream lStream = aURL.OpenStream())
+                using (System.IO.Stream lStream = lURL.OpenStream())
                     newBitmap = BitmapFactory.DecodeStream(lStream, null, o);
                 if (newBitmap != null)
                 {

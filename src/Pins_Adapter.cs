@@ -54,76 +54,76 @@ namespace garmetec
         {
             this.rowView = convertView;
 
-            Pins_AdapterViewholder adapterView;
+            Pins_AdapterViewholder viewHolder;
             if (rowView == null)
             {
                 LayoutInflater inflater = (LayoutInflater)context.GetSystemService("layout_inflater");
                 rowView = inflater.Inflate(Resource.Layout.PinView, parent, false);
-                adapterView = new Pins_AdapterViewholder(rowView);
-                rowView.Tag = adapterView;
+                viewHolder = new Pins_AdapterViewholder(rowView);
+                rowView.Tag = viewHolder;
 
                 //richte die Bilder aus
-                adapterView.PinPreviewImage.LayoutParameters.Width = Convert.ToInt32(mScreenWidth * 0.45);
+                viewHolder.PinPreviewImage.LayoutParameters.Width = Convert.ToInt32(mScreenWidth * 0.45);
 
-                adapterView.PinPreviewLikeButton.Click += this.OnLikeButtonClick;
-                adapterView.PinPreviewDislikeButton.Click += this.OnDislikeButtonClick;
-                adapterView.PinPreviewImage.Click += this.OnImageClick;
+                viewHolder.PinPreviewLikeButton.Click += this.OnLikeButtonClick;
+                viewHolder.PinPreviewDislikeButton.Click += this.OnDislikeButtonClick;
+                viewHolder.PinPreviewImage.Click += this.OnImageClick;
             }
             else
             {
-                adapterView = (Pins_AdapterViewholder)rowView.Tag;
+                viewHolder = (Pins_AdapterViewholder)rowView.Tag;
             }
 
             // Get Values
             PinModel value = this.GetItem(position);
 
             // Set Values
-            measure = new StaticLayout(value.title, adapterView.PinPreviewTitle.Paint, Convert.ToInt32(mScreenWidth * 0.45), Android.Text.Layout.Alignment.AlignNormal, 1.0f, 1.0f, false);
+            measure = new StaticLayout(value.title, viewHolder.PinPreviewTitle.Paint, Convert.ToInt32(mScreenWidth * 0.45), Android.Text.Layout.Alignment.AlignNormal, 1.0f, 1.0f, false);
             // One extra line of height is added as a margin below the measured text.
-            int height = (measure.LineCount + 1) * adapterView.PinPreviewTitle.LineHeight;
-            if (adapterView.PinPreviewTitle.LayoutParameters.Height != height)
+            int height = (measure.LineCount + 1) * viewHolder.PinPreviewTitle.LineHeight;
+            if (viewHolder.PinPreviewTitle.LayoutParameters.Height != height)
             {
-                adapterView.PinPreviewTitle.LayoutParameters.Height = height;
+                viewHolder.PinPreviewTitle.LayoutParameters.Height = height;
             }
-            adapterView.PinPreviewTitle.Text = value.title;
+            viewHolder.PinPreviewTitle.Text = value.title;
 
             // Without a small image the recycled row keeps its previous image.
             if (value.myImageSmall != null)
             {
-                adapterView.PinPreviewImage.LayoutParameters.Height = value.myImageSmall.Height;
-                adapterView.PinPreviewImage.SetImageBitmap(value.myImageSmall.Graphic);
+                viewHolder.PinPreviewImage.LayoutParameters.Height = value.myImageSmall.Height;
+                viewHolder.PinPreviewImage.SetImageBitmap(value.myImageSmall.Graphic);
             }
 
-            measure = new StaticLayout(value.description, adapterView.PinPreviewDescription.Paint, Convert.ToInt32(mScreenWidth * 0.45), Android.Text.Layout.Alignment.AlignNormal, 1.0f, 1.0f, false);
-            height = (measure.LineCount + 1) * adapterView.PinPreviewDescription.LineHeight;
-            if (adapterView.PinPreviewDescription.LayoutParameters.Height != height)
+            measure = new StaticLayout(value.description, viewHolder.PinPreviewDescription.Paint, Convert.ToInt32(mScreenWidth * 0.45), Android.Text.Layout.Alignment.AlignNormal, 1.0f, 1.0f, false);
+            height = (measure.LineCount + 1) * viewHolder.PinPreviewDescription.LineHeight;
+            if (viewHolder.PinPreviewDescription.LayoutParameters.Height != height)
             {
-                adapterView.PinPreviewDescription.LayoutParameters.Height = height;
+                viewHolder.PinPreviewDescription.LayoutParameters.Height = height;
             }
-            adapterView.PinPreviewDescription.Text = value.description;
+            viewHolder.PinPreviewDescription.Text = value.description;
 
 
-            adapterView.PinPreviewLikeText.Text = value.likes.ToString();
-            adapterView.PinPreviewDislikeText.Text = value.dislikes.ToString();
+            viewHolder.PinPreviewLikeText.Text = value.likes.ToString();
+            viewHolder.PinPreviewDislikeText.Text = value.dislikes.ToString();
 
             // The last row gets the spacer once all pins are loaded; every other row resets it to
             // 0.
             if (value.Equals(this.GetItem(this.Count-1)) && allPinsLoaded)
             {
-                adapterView.Space.LayoutParameters.Height = this.HeightDifference;
+                viewHolder.Space.LayoutParameters.Height = this.HeightDifference;
             }
             else
             {
-                if (adapterView.Space.LayoutParameters.Height > 0)
+                if (viewHolder.Space.LayoutParameters.Height > 0)
                 {
-                    adapterView.Space.LayoutParameters.Height = 0;
+                    viewHolder.Space.LayoutParameters.Height = 0;
                 }
             }
 
             // Positions are stored in the tags so the shared handlers can find their pin.
-            adapterView.PinPreviewLikeButton.Tag = position;
-            adapterView.PinPreviewDislikeButton.Tag = position;
-            adapterView.PinPreviewImage.Tag = position;
+            viewHolder.PinPreviewLikeButton.Tag = position;
+            viewHolder.PinPreviewDislikeButton.Tag = position;
+            viewHolder.PinPreviewImage.Tag = position;
             return rowView;
         }
 

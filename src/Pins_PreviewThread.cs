@@ -13,7 +13,7 @@ namespace garmetec
         private double mLat;
         private double mLng;
 
-        private int newWidth;
+        private int mImgWidth;
 
         private Compatibility.Bitmap mErrorImage;
 
@@ -40,7 +40,7 @@ namespace garmetec
             mLat = lat;
             mLng = lng;
 
-            newWidth = ImgWidth;
+            mImgWidth = ImgWidth;
             mPosition = 0;
             mErrorImage = aErrorImage;
         }
@@ -67,7 +67,7 @@ namespace garmetec
                 {
                     return null;
                 }
-                lDaten.myImageSmall = Compatibility.Bitmap.DownloadBitmap(lDaten.imgURL, newWidth, false);
+                lDaten.myImageSmall = Compatibility.Bitmap.DownloadBitmap(lDaten.imgURL, mImgWidth, false);
                 // A failed thumbnail falls back to a copy of the error image, as each pin's bitmaps
                 // are disposed with the pin.
                 if (lDaten.myImageSmall == null) { lDaten.myImageSmall = new Compatibility.Bitmap(mErrorImage.Graphic.Copy(Bitmap.Config.Argb8888, false)); }
