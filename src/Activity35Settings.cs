@@ -61,7 +61,7 @@ namespace garmetec
 
             foreach (var b in Benzinarten)
             {
-                mAdapter.Add("" + b);
+                mAdapter.Add(b);
             }
 
             mAdapter.SetDropDownViewResource(

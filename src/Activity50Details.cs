@@ -214,7 +214,7 @@ namespace garmetec
             int lSpritpreis = -1;
             foreach (string item in Activity35Settings.Benzinarten)
             {
-                if (mAngeboteTitle.Text == item.ToString()) lSpritpreis = 1;
+                if (mAngeboteTitle.Text == item) lSpritpreis = 1;
             }
             if (lSpritpreis > 0)
             {

@@ -34,7 +34,7 @@ namespace garmetec
             mAngeboteList = new Angebote_PreviewList();
             mListView = FindViewById<Compatibility.ListView>(Resource.Id.listView1);
             mListView.SetOnScrollListener(this);
-            mListView.ItemClick += new EventHandler<AdapterView.ItemClickEventArgs>(OnListItemClick);
+            mListView.ItemClick += OnListItemClick;
             mListAdapter = new Angebote_Adapter(this, mAngeboteList);
             mListView.Adapter = mListAdapter;
         }

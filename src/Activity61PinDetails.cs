@@ -192,8 +192,7 @@ namespace garmetec
         private String RequestEncode(string aUrl, string aArgs)
         {
             MyMD5 md5pwd = new MyMD5("<API_KEY>");
-            string api = md5pwd.StrEncodeHexStr(aArgs);
-            return aUrl + api;
+            return aUrl + md5pwd.StrEncodeHexStr(aArgs);
         }
 
         private void StopDataThread()
@@ -242,8 +241,8 @@ namespace garmetec
                 PinData.myImageBig.Dispose();
             }
 			PinData.myImageBig = img;
-			mBigPinImage.LayoutParameters.Height = Convert.ToInt32(PinData.myImageBig.Height);
-            mBigPinImage.LayoutParameters.Width = Convert.ToInt32(PinData.myImageBig.Width);
+			mBigPinImage.LayoutParameters.Height = PinData.myImageBig.Height;
+            mBigPinImage.LayoutParameters.Width = PinData.myImageBig.Width;
             mBigPinImage.SetImageBitmap(PinData.myImageBig.Graphic);
 
             if (mCommentPreviewThread.IsSleeping && CurrentState == ActivityState.Loading)

@@ -140,8 +140,7 @@ namespace garmetec
         private string RequestEncode(string aUrl, string aArgs)
         {
             MyMD5 myMD5Class = new MyMD5("YOUR_ENCODING_KEY");
-            aArgs = myMD5Class.StrEncodeHexStr(aArgs);
-            return aUrl + aArgs; 
+            return aUrl + myMD5Class.StrEncodeHexStr(aArgs);
         }
 
         public bool OnTouch(View v, MotionEvent e)

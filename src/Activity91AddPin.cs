@@ -174,7 +174,7 @@ namespace garmetec
 			Bitmap bmp = LoadAndResizeBitmap (path, WindowManager.DefaultDisplay.Width);
 
 			double width = WindowManager.DefaultDisplay.Width;
-			double ratio = (double) width / (double) bmp.Width * bmp.Height;
+			double ratio = width / bmp.Width * bmp.Height;
 
 			bmp = Bitmap.CreateScaledBitmap(bmp, Convert.ToInt32(width), Convert.ToInt32(ratio), true);
 			mAddPinImage.LayoutParameters.Height = Convert.ToInt32(ratio);
@@ -185,7 +185,7 @@ namespace garmetec
 			Bitmap bmp = DecodeUri (this, imgUri, WindowManager.DefaultDisplay.Width);
 
 			double width = WindowManager.DefaultDisplay.Width;
-			double ratio = (double) width / (double) bmp.Width * bmp.Height;
+			double ratio = width / bmp.Width * bmp.Height;
 
 			bmp = Bitmap.CreateScaledBitmap(bmp, Convert.ToInt32(width), Convert.ToInt32(ratio), true);
 			mAddPinImage.LayoutParameters.Height = Convert.ToInt32(ratio);
@@ -205,10 +205,9 @@ namespace garmetec
 			int height = options.OutHeight;
 			int imageWidth = options.OutWidth;
 
-			double fWidth = width;
 			// Target height at display width, e.g. a 4000x3000 source at width 1080 gives 810.
-			double ratio = (double) fWidth / (double) imageWidth * height;
-			options.InSampleSize = CalculateInSampleSize (options, Convert.ToInt32(fWidth), Convert.ToInt32(ratio));
+			double ratio = (double) width / imageWidth * height;
+			options.InSampleSize = CalculateInSampleSize (options, width, Convert.ToInt32(ratio));
 
 
 
@@ -222,7 +221,6 @@ namespace garmetec
 
 			// load the image dimensions without loading its content
 			BitmapFactory.Options options = new BitmapFactory.Options { InJustDecodeBounds = true };
-			options.InJustDecodeBounds = true;
 			BitmapFactory.DecodeFile(fileName, options);
 			// extract the image dimension
 
@@ -231,10 +229,9 @@ namespace garmetec
 
 
 
-			double fWidth = width;
-			double ratio = (double) fWidth / (double) imageWidth * height;
+			double ratio = (double) width / imageWidth * height;
 			// calculate the scale factor
-			options.InSampleSize = CalculateInSampleSize(options, Convert.ToInt32(fWidth), Convert.ToInt32(ratio));
+			options.InSampleSize = CalculateInSampleSize(options, width, Convert.ToInt32(ratio));
 			// set the scale factor and set to false the inJustDecodeBounds
 			// that means you don't want the BitmapFactory decode the 
 			// image bounds but the content

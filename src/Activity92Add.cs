@@ -99,7 +99,7 @@ namespace garmetec
 		/// set.
 		/// </summary>
 		protected override void OnActivityResult (int requestCode, Result resultCode, Android.Content.Intent data) {
-			if ((int) resultCode == (int) Result.Ok) {
+			if (resultCode == Result.Ok) {
 				switch (requestCode) {
 
 

@@ -49,7 +49,7 @@ namespace garmetec
 
 			if (viewHolder == null) {
 				viewHolder = new Comments_AdapterViewholder(this.rowView);
-				this.rowView.Tag = (Java.Lang.Object) viewHolder;
+				this.rowView.Tag = viewHolder;
 			}
 			PinComments comment = this.GetItem(position);
 
@@ -96,7 +96,7 @@ namespace garmetec
 
 			if (viewHolder == null) {
 				viewHolder = new Kategorien_AdapterViewholder(this.rowView);
-				this.rowView.Tag = (Java.Lang.Object) viewHolder;
+				this.rowView.Tag = viewHolder;
 			}
 			Kategorie kategorie = this.GetItem(position);
 			viewHolder.KategorieText.Text = kategorie.Bezeichnung;

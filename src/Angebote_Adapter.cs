@@ -29,12 +29,12 @@ namespace garmetec
 
 		public void StartUpdates()
 		{
-			this.mLocationManager.RequestLocationUpdates(mProvider, 0, 0, (Android.Locations.ILocationListener)this);
+			this.mLocationManager.RequestLocationUpdates(mProvider, 0, 0, this);
 		}
 
 		public void StopUpdates()
 		{
-			this.mLocationManager.RemoveUpdates((Android.Locations.ILocationListener)this);
+			this.mLocationManager.RemoveUpdates(this);
 		}
 
 		public void OnLocationChanged(Android.Locations.Location location)
@@ -126,7 +126,7 @@ namespace garmetec
 			}
 			holder.PreviewTitle.Text = preview.Title;
 			holder.PreviewSubTitle.Text = preview.SubTitle;
-			holder.PreviewEntfernung.Text = preview.Entfernung().ToString();
+			holder.PreviewEntfernung.Text = preview.Entfernung();
 			holder.PreviewAlterPreis.Text = preview.AlterPreisText;
 			holder.PreviewAlterPreis.PaintFlags = holder.PreviewAlterPreis.PaintFlags | Android.Graphics.PaintFlags.StrikeThruText;
 			holder.PreviewPreis.Text = preview.PreisText;

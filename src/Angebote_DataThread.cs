@@ -49,8 +49,7 @@ namespace garmetec
 
 		private Angebote_Data RequestDetailData()
 		{
-			var lNetwork = IsNetworkAvailable();
-			if (!lNetwork) {
+			if (!IsNetworkAvailable()) {
 				return null;
 			}
 			string urlString = RequestEncode(@"http://www.offers-app.example/app/details/", RequestBuildArguments());

@@ -45,7 +45,7 @@ namespace garmetec
 		{
 			int lSpritpreis = -1;
 			foreach (String name in Activity35Settings.Benzinarten) {
-				if (Title == name.ToString()) {
+				if (Title == name) {
 					lSpritpreis = 1;
 				}
 			}

@@ -18,8 +18,7 @@ namespace garmetec
 		private string RequestBuildArguments()
 		{
 			// Missing settings are sent as empty fields, so the field count stays fixed at seven.
-			string lArguments = String.Format("V2;{0};{1};{2};{3};{4};{5}", 6, "A", MyPreferences.GetString(MyConst.LABEL_APP_ID, ""), MyPreferences.GetString(MyConst.LABEL_PUSHREGISTRATIONID, ""), MyPreferences.GetString(MyConst.LABEL_FILIALEN, ""), MyPreferences.GetString(MyConst.LABEL_ANBIETER, ""));
-			return lArguments;
+			return String.Format("V2;{0};{1};{2};{3};{4};{5}", 6, "A", MyPreferences.GetString(MyConst.LABEL_APP_ID, ""), MyPreferences.GetString(MyConst.LABEL_PUSHREGISTRATIONID, ""), MyPreferences.GetString(MyConst.LABEL_FILIALEN, ""), MyPreferences.GetString(MyConst.LABEL_ANBIETER, ""));
 		}
 
 		// Steuert das Senden der Daten

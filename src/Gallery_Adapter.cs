@@ -131,7 +131,7 @@ namespace garmetec
             {
                 if (lImg != null)
                 {
-                    Bitmap lBitmap = ((BitmapDrawable)(lImg).Drawable).Bitmap;
+                    Bitmap lBitmap = ((BitmapDrawable)lImg.Drawable).Bitmap;
                     if (lBitmap != ((Activity00Google)mFather).mLoadingBitmap && lBitmap != ((Activity00Google)mFather).mErrorBitmap)
                         lBitmap.Recycle();
                     lImg.Dispose();
@@ -212,9 +212,7 @@ namespace garmetec
         {
             ImageView img = mImgViews[Position];
             Android.Graphics.Drawables.BitmapDrawable lDrawable = (Android.Graphics.Drawables.BitmapDrawable)img.Drawable;
-            Bitmap lBitmap = lDrawable.Bitmap;
-
-            return lBitmap;
+            return lDrawable.Bitmap;
         }
     }
 }

@@ -92,8 +92,7 @@ namespace garmetec
             MyWebRequestData lData = RequestExecuteBin(lUrl);
             if (lData == null) return null;
 
-            List<Kategorie> lResult = DecodePreview(lData);
-            return lResult;
+            return DecodePreview(lData);
         }
     }
     /// <summary>

@@ -99,7 +99,7 @@ namespace garmetec
 			// calls SendShare again.
 			if (!_facebookSession.IsSessionValid)
 			{
-				_facebookSession.Authorize((Android.App.Activity)_father, permissions, this);
+				_facebookSession.Authorize(_father, permissions, this);
 				return;
 			}
 

@@ -43,10 +43,10 @@ namespace garmetec
                 int hoch = o.OutHeight;
                 int breit = o.OutWidth;
 
-                double newWidth = (double)mImgWidth;
+                double newWidth = mImgWidth;
                 // Keeps the aspect ratio, for example 800x600 scaled to width 400 gives height
                 // 300.
-                double newHeight = (newWidth / (double)breit) * (double)hoch;
+                double newHeight = newWidth / breit * hoch;
 
                 // Decodes at a reduced size first, then scales exactly to the target width and
                 // height.

@@ -41,8 +41,7 @@ namespace garmetec
                 // string.
                 this.myImageBig.Graphic.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
                 byte[] bytes = stream.ToArray();
-                String base64 = Base64.EncodeToString(bytes, Base64Flags.Default);
-                return base64;
+                return Base64.EncodeToString(bytes, Base64Flags.Default);
             }
             catch (Exception e)
             {

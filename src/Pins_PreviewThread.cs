@@ -120,7 +120,7 @@ namespace garmetec
                     }
                     Compatibility.RunOnMainThread(_father, () =>
                     {
-                        _father.AddPins(liste, (lOldPos == 0) ? true : false);
+                        _father.AddPins(liste, lOldPos == 0);
                     });
                 }
                 else
