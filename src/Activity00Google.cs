@@ -33,7 +33,7 @@ namespace garmetec
 		private ActivityState mCurrentState = ActivityState.None;
 		private TabAction mCurrentTabAction = TabAction.NOTHING;
 		private ProgressDialog mProgressDialog;
-		private Compatibility.ImageButton[] mTabs = new Compatibility.ImageButton[10];
+		private Compatibility.ImageButton[] mTabs = new Compatibility.ImageButton[TAB_IDS.Length];
 		private Compatibility.ImageButton mBtnBack;
 		private Compatibility.MyTextView mMainCaption;
 

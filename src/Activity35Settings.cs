@@ -237,7 +237,7 @@ namespace garmetec
 
             if (aRegisterID == "UNREGISTER")
             {
-                MyPreferences.PutString("PushRegistrationID", "");
+                MyPreferences.PutString(MyConst.LABEL_PUSHREGISTRATIONID, "");
                 Favs.Send(this);
                 return;
             }
@@ -245,7 +245,7 @@ namespace garmetec
 
             // Written before validation, so a failed attempt stores its empty or "ERROR" value as
             // the id.
-            MyPreferences.PutString("PushRegistrationID", aRegisterID);
+            MyPreferences.PutString(MyConst.LABEL_PUSHREGISTRATIONID, aRegisterID);
             if (!string.IsNullOrEmpty(aRegisterID) && aRegisterID != "ERROR")
             {
                 RunOnUiThread(() =>

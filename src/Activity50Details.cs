@@ -170,7 +170,7 @@ namespace garmetec
             else
             {
                 Compatibility.Show(mDetailBilder);
-                for (int i = 1; i < 5; i++)
+                for (int i = 1; i < mBtnAngeboteImages.Length; i++)
                 {
                     if (i - 1 < Preview.Data.Images.Count)
                     {

@@ -141,7 +141,7 @@ namespace garmetec
                     }
                     mListviewLoading = mPreviewThread.HasJobs();
 
-                    if (NeueAngebote.Count() < 4) mAlleAngeboteLoaded = true;
+                    if (NeueAngebote.Count() < Angebote_Preview.ANGEBOTE_PRO_SEITE) mAlleAngeboteLoaded = true;
                 }
                 SetState(ActivityState.Liste);
             }

@@ -268,7 +268,7 @@ namespace garmetec
                     }
                     mCommentListLoading = mCommentPreviewThread.HasJobs();
 
-                    if (NeueKommentare.Count() < 4) mAllCommentsLoaded = true;
+                    if (NeueKommentare.Count() < Angebote_PreviewThread.JOB_NEXT) mAllCommentsLoaded = true;
                 }
                 SetState(ActivityState.PinDetails);
             }

@@ -110,7 +110,7 @@ namespace garmetec
 			}
 
 			preview.SetMyLocation(mLat, mLng);
-			String s = MyPreferences.GetString("LastClose", 
+			String s = MyPreferences.GetString(MyConst.LABEL_LAST_CLOSE, 
 			                           System.DateTime.Now.ToString());
 			DateTime lLastClose;
 			DateTime.TryParse(s, out lLastClose);

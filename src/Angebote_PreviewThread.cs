@@ -72,7 +72,7 @@ namespace garmetec
 				   lLastUpdate = DateTime.Now;
 				} 
 			}
-			MyPreferences.PutString("LastAngebotUpdate", 
+			MyPreferences.PutString(MyConst.LABEL_LAST_ANGEBOT_UPDATE, 
 			                         lLastUpdate.ToString());
 			for (int i = 0; i < lCount; i++) {
 				Angebote_Preview lPreview = new Angebote_Preview();

@@ -23,13 +23,13 @@ namespace garmetec
         {
             _father = aActivity;
 
-            String lStr = MyPreferences.GetString("FavoritenFilialen","");
+            String lStr = MyPreferences.GetString(MyConst.LABEL_FILIALEN,"");
             // On first start, or when nothing is stored, the list starts empty; otherwise the
             // stored comma list is split.
-            mFilialen = ((FirstTime) || (string.IsNullOrEmpty(lStr)) ) ? new List<string>() : new List<string>(MyPreferences.GetString("FavoritenFilialen", "").Split(','));
+            mFilialen = ((FirstTime) || (string.IsNullOrEmpty(lStr)) ) ? new List<string>() : new List<string>(lStr.Split(','));
 
-            lStr = MyPreferences.GetString("FavoritenAnbieter", "");
-            mAnbieter = ((FirstTime) || (String.IsNullOrEmpty(lStr))) ? new List<string>() : new List<string>(MyPreferences.GetString("FavoritenAnbieter", "").Split(','));
+            lStr = MyPreferences.GetString(MyConst.LABEL_ANBIETER, "");
+            mAnbieter = ((FirstTime) || (String.IsNullOrEmpty(lStr))) ? new List<string>() : new List<string>(lStr.Split(','));
         }
         public override string ToString()
         {
@@ -56,8 +56,8 @@ namespace garmetec
         /// </summary>
         public void Save()
         {
-            MyPreferences.PutString("FavoritenFilialen", FilialenToString());
-            MyPreferences.PutString("FavoritenAnbieter", AnbieterToString());
+            MyPreferences.PutString(MyConst.LABEL_FILIALEN, FilialenToString());
+            MyPreferences.PutString(MyConst.LABEL_ANBIETER, AnbieterToString());
         }
         /// <summary>
         /// Duplicates are ignored, so each id appears once in the list.
@@ -131,7 +131,7 @@ namespace garmetec
                 // Storing "no" for FirstTime means later starts load the saved lists and skip the
                 // preset.
                 _father.AppID = lStr;
-                MyPreferences.PutString("FirstTime", "no");
+                MyPreferences.PutString(MyConst.LABEL_FIRST_TIME, "no");
                 // Save runs only after every field has been read; a read failure returns false
                 // before anything is persisted.
                 Save();
@@ -146,7 +146,7 @@ namespace garmetec
             {
                 // True until the preference is set to something other than "yes"; an unset key
                 // counts as first start.
-                return (MyPreferences.GetString("FirstTime", "yes") == "yes");
+                return (MyPreferences.GetString(MyConst.LABEL_FIRST_TIME, "yes") == "yes");
             }
         }
         public void Send(Activity25Data aActivity)

@@ -57,7 +57,7 @@ namespace garmetec
             Pins_AdapterViewholder viewHolder;
             if (rowView == null)
             {
-                LayoutInflater inflater = (LayoutInflater)context.GetSystemService("layout_inflater");
+                LayoutInflater inflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
                 rowView = inflater.Inflate(Resource.Layout.PinView, parent, false);
                 viewHolder = new Pins_AdapterViewholder(rowView);
                 rowView.Tag = viewHolder;
