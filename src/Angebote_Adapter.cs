@@ -47,15 +47,15 @@ namespace garmetec
 			}
 		}
 
-		public void OnProviderDisabled(string arg0)
+		public void OnProviderDisabled(string provider)
 		{
 		}
 
-		public void OnProviderEnabled(string arg0)
+		public void OnProviderEnabled(string provider)
 		{
 		}
 
-		public void OnStatusChanged(string arg0, Android.Locations.Availability arg1, Android.OS.Bundle arg2)
+		public void OnStatusChanged(string provider, Android.Locations.Availability status, Android.OS.Bundle extras)
 		{
 		}
 	}

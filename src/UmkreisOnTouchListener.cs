@@ -5,7 +5,7 @@ using Android.Widget;
 namespace garmetec
 {
 	/// <summary>
-	/// Onuchlistener, der die Änderung des Sliders überwacht, um dann die Kilometeranzeige jeweils aktuell aufzurufen
+	/// OnTouchListener, der die Änderung des Sliders überwacht, um dann die Kilometeranzeige jeweils aktuell aufzurufen
 	/// </summary>
 	internal class UmkreisOnTouchListener : Java.Lang.Object, View.IOnTouchListener
 	{
