@@ -50,7 +50,7 @@ namespace garmetec
 						// mPosition; a start of zero tells AddComments this is the first page.
 						var lOldPos = mPosition;
 						while (liste == null) {
-							liste = this.RequestDetailData (aktuelleAnzahl);
+							liste = this.RequestComments (aktuelleAnzahl);
 							if (Terminated) {
 								return;
 							}
@@ -92,7 +92,7 @@ namespace garmetec
 			return liste;
 		}
 
-		private List<PinComments> RequestDetailData(int anzahl)
+		private List<PinComments> RequestComments(int anzahl)
 		{
 			if (!this.IsNetworkAvailable())
 				return null;

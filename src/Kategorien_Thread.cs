@@ -38,7 +38,7 @@ namespace garmetec
                 // terminated.
                 while (lListe == null)
                 {
-                    lListe = RequestDetailData();
+                    lListe = RequestKategorien();
                     if (Terminated) { return; }
                     if (lListe == null)
                     {
@@ -84,7 +84,7 @@ namespace garmetec
             }
             return lListe;
         }
-        private List<Kategorie> RequestDetailData()
+        private List<Kategorie> RequestKategorien()
         {
             if (!IsNetworkAvailable()) { return null; }
             String lUrl = RequestEncode("http://www.app-server.example/app/kategorien/", RequestBuildArguments());
